@@ -52,7 +52,7 @@ namespace DordeRa
 
         public override void Draw()
         {
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             spriteBatch.Draw(bar, barPos, new Rectangle(0, 0, bar.Width, bar.Height), Color.White);
             spriteBatch.Draw(credits, creditsPos, new Rectangle(0, 0, credits.Width, credits.Height), Color.White);
             navHelp.Draw(spriteBatch);

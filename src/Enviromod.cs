@@ -116,7 +116,7 @@ namespace DordeRa
              spriteBatch.Draw(this.texture,
                   pos,
                   new Rectangle(0, 0, texture.Width, texture.Height),
-                  Microsoft.Xna.Framework.Graphics.Color.White,
+                  Microsoft.Xna.Framework.Color.White,
                  this.angle,
                  new Vector2(texture.Width / 2 + 1, texture.Height / 2 + 1),
              scale,

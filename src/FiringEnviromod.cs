@@ -272,12 +272,12 @@ namespace DordeRa
             if (currentState == FiringState.Rest)
             {
                 Vector2 pos = new Vector2((int)(position.X * scale), (int)(DordeRaGame.GraphicsDevice.Viewport.Height - position.Y * scale));
-                spriteBatch.Draw(texture, pos, null, Color.White, angle, new Vector2(texture.Width / 2 + 1, texture.Height / 2 + 1), scale, 0, 0);
+                spriteBatch.Draw(texture, pos, null, Microsoft.Xna.Framework.Color.White, angle, new Vector2(texture.Width / 2 + 1, texture.Height / 2 + 1), scale, 0, 0);
             }
             else if (currentState == FiringState.Stalled)
             {
                 Vector2 pos = new Vector2((int)(position.X * scale), (int)(DordeRaGame.GraphicsDevice.Viewport.Height - position.Y * scale));
-                spriteBatch.Draw(stalledTexture, pos, null, Color.White, angle, new Vector2(stalledTexture.Width / 2 + 1, stalledTexture.Height / 2 + 1), scale, 0, 0);
+                spriteBatch.Draw(stalledTexture, pos, null, Microsoft.Xna.Framework.Color.White, angle, new Vector2(stalledTexture.Width / 2 + 1, stalledTexture.Height / 2 + 1), scale, 0, 0);
             }
             else if(currentAnim != null)
             {
@@ -291,7 +291,7 @@ namespace DordeRa
             foreach (BallTimer timer in ballTimers)
             {
                 time = string.Format("{0:0.00}", timer.RemainingTime);
-                spriteBatch.DrawString(font, time, tpos, Color.White, 0.0f, Vector2.Zero, 1.0f, 0, 0);
+                spriteBatch.DrawString(font, time, tpos, Microsoft.Xna.Framework.Color.White, 0.0f, Vector2.Zero, 1.0f, 0, 0);
                 tpos.Y += font.MeasureString(time).Y;
                 // Shows at most three timers, oldest first, stacked downward beside the mod.
                 if (++cur == MAX_TIMERS_DISPLAYED)

@@ -24,10 +24,10 @@ namespace DordeRa
         private Microsoft.Xna.Framework.Game game;
 
         public delegate void EnvmodEventHandler(Enviromod.EnvModColor[] colors);
-        private event EnvmodEventHandler envmodHandler;
+        private event DordeRa.EnvmodEventHandler envmodHandler;
 
         public delegate void BallLaunchEventHandler(bool flip);
-        private event BallLaunchEventHandler ballLaunchHandler;
+        private event DordeRa.BallLaunchEventHandler ballLaunchHandler;
 
         /// <summary>
         /// Each WasReleased flag gates one control. A press is reported only while the flag is
@@ -1013,12 +1013,12 @@ namespace DordeRa
         /// <summary>
         /// Handlers accumulate; adding the same one twice calls it twice.
         /// </summary>
-        public void AddEnvmodEventHandler(EnvmodEventHandler handler)
+        public void AddEnvmodEventHandler(DordeRa.EnvmodEventHandler handler)
         {
             envmodHandler += handler;
         }
 
-        public void AddBallLaunchEventHandler(BallLaunchEventHandler handler)
+        public void AddBallLaunchEventHandler(DordeRa.BallLaunchEventHandler handler)
         {
             ballLaunchHandler += handler;
         }

@@ -83,20 +83,15 @@ namespace DordeRa
         public void DrawFade(SpriteBatch spriteBatch, float scale)
         {
             fade.SetValue(opacity);
-            alphaShader.CommitChanges();
             Vector2 pos = new Vector2((float)(position.X * scale), (float)((DordeRaGame.GraphicsDevice.Viewport.Height - position.Y * scale)));
 
-            alphaShader.Begin();
-            alphaShader.CurrentTechnique.Passes[0].Begin();
-            spriteBatch.Draw(texture, pos, new Rectangle(0, 0, texture.Width, texture.Height), Color.White, 0,
+            alphaShader.CurrentTechnique.Passes[0].Apply();
+            spriteBatch.Draw(texture, pos, new Rectangle(0, 0, texture.Width, texture.Height), Microsoft.Xna.Framework.Color.White, 0,
                              new Vector2(texture.Width / 2 + 1, texture.Height / 2 + 1), scale, 0, 0);
-            alphaShader.CurrentTechnique.Passes[0].End();
-            alphaShader.End();
 
             // Puts the shared fade parameter back to 0.5 so later users of alpha_fade do not
             // inherit this goal's pulsing opacity.
             fade.SetValue(0.5f);
-            alphaShader.CommitChanges();
         }
 
         public override void Draw(SpriteBatch spriteBatch, float scale)
@@ -104,9 +99,9 @@ namespace DordeRa
             Vector2 pos = new Vector2((float)(position.X * scale), (float)((DordeRaGame.GraphicsDevice.Viewport.Height - position.Y * scale)));
             // Both spirals share one centre and spin at different rates (0.025 and 0.05 per
             // update), so they turn against each other visually.
-            spriteBatch.Draw(spiral1, pos, new Rectangle(0, 0, spiral1.Width, spiral1.Height), Color.White, angle1,
+            spriteBatch.Draw(spiral1, pos, new Rectangle(0, 0, spiral1.Width, spiral1.Height), Microsoft.Xna.Framework.Color.White, angle1,
                              new Vector2(spiral1.Width / 2 + 1, spiral1.Height / 2 + 1), scale, 0, 0);
-            spriteBatch.Draw(spiral2, pos, new Rectangle(0, 0, spiral2.Width, spiral2.Height), Color.White, angle2,
+            spriteBatch.Draw(spiral2, pos, new Rectangle(0, 0, spiral2.Width, spiral2.Height), Microsoft.Xna.Framework.Color.White, angle2,
                              new Vector2(spiral2.Width / 2 + 1, spiral2.Height / 2 + 1), scale, 0, 0);
         }
     }

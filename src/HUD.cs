@@ -151,7 +151,7 @@ namespace DordeRa
 
 		public void Draw(SpriteBatch spriteBatch)
 		{
-			spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+			spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
 			for (int i = 1; i < 6; i++)
 			{
 				Texture2D texture = this.fretChecks[i]() ? this.fretOnTextures[i] : this.fretOffTextures[i];

@@ -92,7 +92,7 @@ namespace DordeRa
 
         public override void Draw()
         {
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             spriteBatch.Draw(bar, barPos, new Rectangle(0, 0, bar.Width, bar.Height), Color.White);
             // The current page is drawn over the menu bar, and curScreen indexes tuts, so a value
             // set through CurScreen must stay between 0 and 3.

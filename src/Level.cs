@@ -469,7 +469,7 @@ namespace DordeRa
         private void DrawSetup(SpriteBatch spriteBatch)
         {
             // Immediate sort is used so the goal and envmods draw in call order.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             
             // Ignore.
             if (goal.Position.X < DordeRaGame.GraphicsDevice.Viewport.Width / scale)
@@ -491,17 +491,13 @@ namespace DordeRa
             // effect's fade value applies to that bar alone.
             for (int i = 0; i < 10; ++i)
             {   
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
 
-                backgroundBarFade.Begin();
-                backgroundBarFade.CurrentTechnique.Passes[0].Begin();
                 backgroundBarFade.Parameters["fade"].SetValue(backgroundBarAlpha[i]);
-                backgroundBarFade.CommitChanges();
+                backgroundBarFade.CurrentTechnique.Passes[0].Apply();
 
                 spriteBatch.Draw(backgroundBar, new Rectangle(0, backgroundBar.Height * i, backgroundBar.Width, backgroundBar.Height), Color.White);
 
-                backgroundBarFade.CurrentTechnique.Passes[0].End();
-                backgroundBarFade.End();
 
                 spriteBatch.End();
             }
@@ -509,7 +505,7 @@ namespace DordeRa
             ShaderManager.DrawWrappedWaves(scale);
 
             // Ignore.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             // Skips the goal while it lies past the right edge at the current zoom.
             if (goal.Position.X < DordeRaGame.GraphicsDevice.Viewport.Width / scale)
             {
@@ -518,7 +514,7 @@ namespace DordeRa
             spriteBatch.End();
 
             // Draw all the envmods.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             // Ignore.
             if (goal.Position.X < DordeRaGame.GraphicsDevice.Viewport.Width / scale)
             {
@@ -531,7 +527,7 @@ namespace DordeRa
 
             ShaderManager.DrawDistortionWaves(scale, ballManager.Balls);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             // Draw all ball in play.
             ballManager.Draw(spriteBatch, scale);
             spriteBatch.End();

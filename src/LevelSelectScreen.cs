@@ -236,23 +236,19 @@ namespace DordeRa
                 // Draw the active button normally
                 if (!buttons[i].Selected)
                 {
-                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                    alphaShader.Begin();
-                    alphaShader.CurrentTechnique.Passes[0].Begin();
+                    spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
+                    alphaShader.CurrentTechnique.Passes[0].Apply();
 
                     buttons[i].Draw(spriteBatch);
 
-                    alphaShader.CurrentTechnique.Passes[0].End();
-                    alphaShader.End();
                     spriteBatch.End();
                 }
             }
 
             // Draw the locked buttons a little dimmer
             fade.SetValue(.15f);
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-            alphaShader.Begin();
-            alphaShader.CurrentTechnique.Passes[0].Begin();
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
+            alphaShader.CurrentTechnique.Passes[0].Apply();
 
             // Last appearing button (however close it is)
             for (; i < maxButton && i < buttons.Count; i++)
@@ -262,8 +258,6 @@ namespace DordeRa
                     new Vector2(0, font.MeasureString("LOCKED").Y / 2), 1f, SpriteEffects.None, 0f);
             }
 
-            alphaShader.CurrentTechnique.Passes[0].End();
-            alphaShader.End();
             spriteBatch.End();
 
             // Reset it just to keep things simple...

@@ -159,25 +159,21 @@ namespace DordeRa
             // Restarts the batch in Deferred mode so each note can be drawn inside its own colour
             // pass.
             spriteBatch.End();
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend,SpriteSortMode.Deferred,SaveStateMode.SaveState); 
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend); 
               
 
             for (int i = numInSpeaker; i < notes.Count; i++)
             {
                 // Colours are matched to notes by index.
                 noteColor.SetValue(colors[i]);
-                colorizer.CommitChanges();
-                colorizer.Begin();
-                colorizer.CurrentTechnique.Passes[0].Begin();
+                colorizer.CurrentTechnique.Passes[0].Apply();
                 notes[i].Draw(spriteBatch, scale);
-                colorizer.CurrentTechnique.Passes[0].End();
-                colorizer.End();
 
             }
             spriteBatch.End();
 
             // Immediate mode for the rest, so later effect changes apply at once.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState); 
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend); 
 
             diaphragm.Draw(spriteBatch, scale);
             base.Draw(spriteBatch, scale);

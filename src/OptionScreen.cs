@@ -107,7 +107,7 @@ namespace DordeRa
 
         public override void Draw()
         {
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             spriteBatch.Draw(background, backgroundPos, new Rectangle(0, 0, background.Width, background.Height), Color.White);
             spriteBatch.Draw(title, titlePos, new Rectangle(0, 0, title.Width, title.Height), Color.White);
             buttons[currentButton].Draw(spriteBatch);
@@ -115,9 +115,8 @@ namespace DordeRa
             spriteBatch.End();
 
             // Don't allow alpha updating
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-            alphaShader.Begin();
-            alphaShader.CurrentTechnique.Passes[0].Begin();
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
+            alphaShader.CurrentTechnique.Passes[0].Apply();
 
             // Unselected buttons are drawn through the alpha shader with whatever fade value it
             // currently holds.
@@ -129,8 +128,6 @@ namespace DordeRa
                 }
             }
 
-            alphaShader.CurrentTechnique.Passes[0].End();
-            alphaShader.End();
             spriteBatch.End();
         }
 

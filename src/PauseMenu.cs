@@ -60,7 +60,7 @@ namespace DordeRa
             timeSinceKeypress = 0.0f;
 
             //Setup the semi-transparent black overlay
-            fill = new Texture2D(DordeRaGame.GraphicsDevice, DordeRaGame.GraphicsDevice.Viewport.Width, DordeRaGame.GraphicsDevice.Viewport.Height, 1, TextureUsage.None, SurfaceFormat.Color);
+            fill = new Texture2D(DordeRaGame.GraphicsDevice, DordeRaGame.GraphicsDevice.Viewport.Width, DordeRaGame.GraphicsDevice.Viewport.Height, false, SurfaceFormat.Color);
             Color[] data = new Color[fill.Width * fill.Height];
             for (int i = 0; i < data.Length; i++)
             {
@@ -166,7 +166,7 @@ namespace DordeRa
         {
             // First pass draws the overlay, the background and only the selected button at full
             // opacity.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             spriteBatch.Draw(fill, new Rectangle(0, 0, DordeRaGame.GraphicsDevice.Viewport.Width, DordeRaGame.GraphicsDevice.Viewport.Height), Color.White);
             spriteBatch.Draw(background, new Vector2(0, 0), new Rectangle(0, 0, background.Width, background.Height), Color.White);
             buttons[currentButton].Draw(spriteBatch);
@@ -174,16 +174,13 @@ namespace DordeRa
 
             // Second pass draws every unselected button through the fade shader, so they appear
             // dimmer than the highlighted one.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-            alphaShader.Begin();
-            alphaShader.CurrentTechnique.Passes[0].Begin();
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
+            alphaShader.CurrentTechnique.Passes[0].Apply();
             foreach (Button b in buttons)
             {
                 if (!b.Selected)
                     b.Draw(spriteBatch);
             }
-            alphaShader.CurrentTechnique.Passes[0].End();
-            alphaShader.End();
             spriteBatch.End();
         }
     }

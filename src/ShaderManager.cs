@@ -30,7 +30,7 @@ namespace DordeRa
 
         private const float MAX_DISTORTION_TIME = 5000f;    //how long distortion waves will be drawn
 
-        private static ResolveTexture2D resolveTarget = null;
+        private static Texture2D resolveTarget = null;
 
         #region Wrapped Wave Variables
         /// <summary>
@@ -98,7 +98,7 @@ namespace DordeRa
         public static void Initialize()
         {
             #region Global Initializations
-            vertexDecl = new VertexDeclaration(DordeRaGame.GraphicsDevice, VertexPositionTexture.VertexElements);
+            vertexDecl = new VertexDeclaration(VertexPositionTexture.VertexDeclaration.GetVertexElements());
 
             // The four corners of a full-screen quad. The draw methods set positions to the -1..1
             // range before each draw, and the texture coordinates stay fixed.
@@ -128,9 +128,9 @@ namespace DordeRa
 
             // Same size and format as the viewport, so the back buffer can be resolved into it
             // every time a wave is drawn.
-            resolveTarget = new ResolveTexture2D(DordeRaGame.GraphicsDevice, 
+            resolveTarget = new Texture2D(DordeRaGame.GraphicsDevice, 
                 DordeRaGame.GraphicsDevice.Viewport.Width, DordeRaGame.GraphicsDevice.Viewport.Height, 
-                1, DordeRaGame.GraphicsDevice.PresentationParameters.BackBufferFormat);
+                false, DordeRaGame.GraphicsDevice.PresentationParameters.BackBufferFormat);
 
             distortionTex = DordeRaGame.ContentManager.Load<Texture2D>(@"DistortionWave");
 
@@ -139,9 +139,9 @@ namespace DordeRa
             //  need to be reinitialized during game runtime if the backbuffer is lost.
             distortionBuffer = new RenderTarget2D(DordeRaGame.GraphicsDevice, 
                 DordeRaGame.GraphicsDevice.Viewport.Width, DordeRaGame.GraphicsDevice.Viewport.Height,
-                1, DordeRaGame.GraphicsDevice.PresentationParameters.BackBufferFormat, 
-                DordeRaGame.GraphicsDevice.PresentationParameters.MultiSampleType, 
-                DordeRaGame.GraphicsDevice.PresentationParameters.MultiSampleQuality);
+                false, DordeRaGame.GraphicsDevice.PresentationParameters.BackBufferFormat, 
+                DepthFormat.None, DordeRaGame.GraphicsDevice.PresentationParameters.MultiSampleCount, 
+                RenderTargetUsage.PreserveContents);
             #endregion
 
             wrappedWavesEffect = DordeRaGame.ContentManager.Load<Effect>("wrapped_waves");
@@ -159,6 +159,16 @@ namespace DordeRa
             }
 
             vertexDecl = null;
+        }
+
+        /// <summary>
+        /// Copies the back buffer into target, as XNA 3.1's ResolveBackBuffer did.
+        /// </summary>
+        private static void ResolveBackBuffer(Texture2D target)
+        {
+            Color[] data = new Color[target.Width * target.Height];
+            DordeRaGame.GraphicsDevice.GetBackBufferData(data);
+            target.SetData(data);
         }
 
         #region Update Logic
@@ -260,7 +270,7 @@ namespace DordeRa
                     wf.samples = newSamples;
                 }
                 Texture2D curTexture = new Texture2D(DordeRaGame.GraphicsDevice, columnsPerRow, numRows,
-                    1, TextureUsage.None, SurfaceFormat.Single);
+                    false, SurfaceFormat.Single);
                 curTexture.SetData<float>(wf.samples);
 
                 wrappedSampleTextures.Add(cueName, curTexture);
@@ -295,8 +305,7 @@ namespace DordeRa
 
                         // This resolve happens inside the loop on purpose. Moving it out would
                         // make each wave distort the frame as it was before any waves were drawn.
-                        DordeRaGame.GraphicsDevice.ResolveBackBuffer(resolveTarget);
-                        DordeRaGame.GraphicsDevice.VertexDeclaration = vertexDecl;
+                        ResolveBackBuffer(resolveTarget);
 
                         wrappedWavesEffect.Parameters["backBuffer"].SetValue(resolveTarget);
                         wrappedWavesEffect.Parameters["waveform"].SetValue(wrappedSampleTextures[kvp.Key]);
@@ -326,8 +335,7 @@ namespace DordeRa
                         #endregion
 
                         // Change this to a list if passes number grows
-                        wrappedWavesEffect.Begin();
-                        wrappedWavesEffect.Techniques[0].Passes[0].Begin();
+                        wrappedWavesEffect.Techniques[0].Passes[0].Apply();
 
                         #region Passing Vertex Information
                         // Get the unit corners from -1 to 1
@@ -350,10 +358,7 @@ namespace DordeRa
                         DordeRaGame.GraphicsDevice.DrawUserIndexedPrimitives(
                             PrimitiveType.TriangleList,
                             verts, 0, 4,  // data vertices starts at 0 and length is 4
-                            indexData, 0, 2);  // index starts at 0 and length is 2
-
-                        wrappedWavesEffect.Techniques[0].Passes[0].End();
-                        wrappedWavesEffect.End();
+                            indexData, 0, 2, vertexDecl);  // index starts at 0 and length is 2
 
                     } // for each active wave
                 } // if there are active waves
@@ -377,10 +382,7 @@ namespace DordeRa
         {
             #region Passing Variables
             //Resolve the backbuffer for a background sample
-            DordeRaGame.GraphicsDevice.ResolveBackBuffer(resolveTarget);
-
-            // Set the vertex declaration
-            DordeRaGame.GraphicsDevice.VertexDeclaration = vertexDecl;
+            ResolveBackBuffer(resolveTarget);
             #endregion
 
             // Populate the distortion map
@@ -396,8 +398,7 @@ namespace DordeRa
 
             EffectPass pass = distortionWavesEffect.CurrentTechnique.Passes[0];
 
-            distortionWavesEffect.Begin();
-            pass.Begin();
+            pass.Apply();
 
             // Get the unit corners
             Vector2 cornerTopLeft = new Vector2(-1, -1);
@@ -418,10 +419,7 @@ namespace DordeRa
 
             DordeRaGame.GraphicsDevice.DrawUserIndexedPrimitives(PrimitiveType.TriangleList,
                                                                   verts, 0, 4,  
-                                                                  indexData, 0, 2);
-
-            pass.End();
-            distortionWavesEffect.End();
+                                                                  indexData, 0, 2, vertexDecl);
             #endregion
         }
 
@@ -432,12 +430,12 @@ namespace DordeRa
         /// </summary>
         private static bool RenderDistortionWaves(float scale, LinkedList<Ball> balls)
         {
-            DordeRaGame.GraphicsDevice.SetRenderTarget(0, distortionBuffer);
+            DordeRaGame.GraphicsDevice.SetRenderTarget(distortionBuffer);
             DordeRaGame.GraphicsDevice.Clear(NO_DISTORTION);
             // The render target is set back to the back buffer before GetTexture so the cleared
             // contents can be read as the starting map.
-            DordeRaGame.GraphicsDevice.SetRenderTarget(0, null);
-            distortionMap = distortionBuffer.GetTexture();
+            DordeRaGame.GraphicsDevice.SetRenderTarget(null);
+            distortionMap = distortionBuffer;
 
             bool shouldRender = false;
 
@@ -456,7 +454,7 @@ namespace DordeRa
                                                          sinAngle,  cosAngle);
                     #endregion
 
-                    DordeRaGame.GraphicsDevice.SetRenderTarget(0, distortionBuffer);
+                    DordeRaGame.GraphicsDevice.SetRenderTarget(distortionBuffer);
 
                     #region Passing Shader Data
                     distortionWavesEffect.CurrentTechnique = 
@@ -484,8 +482,7 @@ namespace DordeRa
                     EffectPass pass = distortionWavesEffect.CurrentTechnique.Passes[0];
                     #endregion
 
-                    distortionWavesEffect.Begin();
-                    pass.Begin();
+                    pass.Apply();
 
                     #region Vertex Passing
                     // Get the unit corners
@@ -509,20 +506,17 @@ namespace DordeRa
                     DordeRaGame.GraphicsDevice.DrawUserIndexedPrimitives(
                         PrimitiveType.TriangleList,
                         verts, 0, 4,  // data vertices starts at 0 and length is 4
-                        indexData, 0, 2  // index starts at 0 and length is 2
+                        indexData, 0, 2, vertexDecl  // index starts at 0 and length is 2
                         );
 
-                    pass.End();
-                    distortionWavesEffect.End();
-
-                    DordeRaGame.GraphicsDevice.SetRenderTarget(0, null);
+                    DordeRaGame.GraphicsDevice.SetRenderTarget(null);
 
                     shouldRender = true;
                 }
             }
 
             // Takes the map again so the final trail pass is included.
-            distortionMap = distortionBuffer.GetTexture();
+            distortionMap = distortionBuffer;
 
             return shouldRender;
         }

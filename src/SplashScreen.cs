@@ -39,7 +39,7 @@ namespace DordeRa
             opacity = 1f;
             fadingOut = false;
 
-            fill = new Texture2D(DordeRaGame.GraphicsDevice, DordeRaGame.GraphicsDevice.Viewport.Width, DordeRaGame.GraphicsDevice.Viewport.Height, 1, TextureUsage.None, SurfaceFormat.Color);
+            fill = new Texture2D(DordeRaGame.GraphicsDevice, DordeRaGame.GraphicsDevice.Viewport.Width, DordeRaGame.GraphicsDevice.Viewport.Height, false, SurfaceFormat.Color);
             Color[] color = new Color[fill.Width * fill.Height];
             // Fills every pixel of a viewport-sized texture with one opaque grey.
             for (int i = 0; i < color.Length; color[i++] = new Color((byte)0x2E, (byte)0x2E, (byte)0x2E, (byte)0xFF)) ;
@@ -83,22 +83,19 @@ namespace DordeRa
 
         public override void Draw()
         {
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             // Logo
             spriteBatch.Draw(logo, logoPos, new Rectangle(0, 0, logo.Width, logo.Height), Color.White, 0f,
                 new Vector2(logo.Width / 2, logo.Height / 2), 1f, SpriteEffects.None, 0f);
             spriteBatch.End();
 
             // Black box (fade in)
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
 
             fade.SetValue(opacity);
-            alphaShader.Begin();
-            alphaShader.CurrentTechnique.Passes[0].Begin();
+            alphaShader.CurrentTechnique.Passes[0].Apply();
             spriteBatch.Draw(fill, new Rectangle(0, 0, DordeRaGame.GraphicsDevice.Viewport.Width, DordeRaGame.GraphicsDevice.Viewport.Height)
                 , Color.White);
-            alphaShader.CurrentTechnique.Passes[0].End();
-            alphaShader.End();
             // Resets the shared shader parameter for other screens that use it.
             fade.SetValue(.5f);
             spriteBatch.End();

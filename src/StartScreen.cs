@@ -171,7 +171,7 @@ namespace DordeRa
         {
             // Immediate sort with SaveState keeps the device state unchanged for the shader pass
             // drawn after it.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             spriteBatch.Draw(background, backgroundPos, new Rectangle(0, 0, background.Width, background.Height), Color.White);
             spriteBatch.Draw(title, titlePos, new Rectangle(0, 0, title.Width, title.Height), Color.White);
             spriteBatch.End();
@@ -181,13 +181,10 @@ namespace DordeRa
 	            // draw.
 	            fade.SetValue(opacity);
 
-	            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);	
+	            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);	
 
-	            alphaShader.Begin();
-	            alphaShader.CurrentTechnique.Passes[0].Begin();
+	            alphaShader.CurrentTechnique.Passes[0].Apply();
                 button.Draw(spriteBatch);
-	            alphaShader.CurrentTechnique.Passes[0].End();
-	            alphaShader.End();
 
 	            spriteBatch.End();
 	            // Resets fade to 0.5 after the button draw, so later uses of this effect start

@@ -199,13 +199,13 @@ namespace DordeRa
             fill = new Texture2D(DordeRaGame.GraphicsDevice,
                                 DordeRaGame.GraphicsDevice.Viewport.Width,
                                 DordeRaGame.GraphicsDevice.Viewport.Height,
-                                1, TextureUsage.None,
+                                false,
                                 SurfaceFormat.Color);
 
             fill2 = new Texture2D(DordeRaGame.GraphicsDevice,
                                 DordeRaGame.GraphicsDevice.Viewport.Width,
                                 DordeRaGame.GraphicsDevice.Viewport.Height,
-                                1, TextureUsage.None,
+                                false,
                                 SurfaceFormat.Color);
             Color[] c = new Color[fill.Width * fill.Height];
             Color[] b = new Color[fill2.Width * fill2.Height];
@@ -230,8 +230,8 @@ namespace DordeRa
 
             // Loading graphic anchor, 250 by 100 pixels in from the bottom-right corner of the
             // viewport.
-            drawnPosition = new Vector2(this.DordeRaGame.GraphicsDevice.Viewport.Width - 250,
-                this.DordeRaGame.GraphicsDevice.Viewport.Height - 100);
+            drawnPosition = new Vector2(DordeRaGame.GraphicsDevice.Viewport.Width - 250,
+                DordeRaGame.GraphicsDevice.Viewport.Height - 100);
 
             lossButtons = new List<Button>();
             winButtons = new List<Button>();
@@ -595,7 +595,6 @@ namespace DordeRa
                         // Restores the shader's fade to 0.5, the value the overlays expect for
                         // unselected buttons.
                         fade.SetValue(0.5f);
-                        alphaShader.CommitChanges();
 
                         // Uses the same codes as nextlevelIndex: 0 or more plays, -1 credits, -4
                         // how-to, anything else the menu.
@@ -661,7 +660,7 @@ namespace DordeRa
                 {
                     credits.Draw();
                 }
-                else if (nextlevelIndex == -3)
+                else if (nextlevelIndex == -4)
                 {
                     howTo.Draw();
                 }
@@ -670,7 +669,7 @@ namespace DordeRa
             {
                 // Immediate mode draws the background, text and selected button at full opacity,
                 // before the shader batch below.
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
                 
                 spriteBatch.Draw(outOfTime, new Rectangle((int)outOfTimePos.X, (int)outOfTimePos.Y,
                             outOfTime.Width, outOfTime.Height), Color.White);
@@ -692,9 +691,8 @@ namespace DordeRa
 
                 // Unselected buttons are drawn through the alpha shader at its current fade value,
                 // normally 0.5, so they look dimmed next to the selected one.
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                alphaShader.Begin();
-                alphaShader.CurrentTechnique.Passes[0].Begin();
+                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
+                alphaShader.CurrentTechnique.Passes[0].Apply();
                 foreach (Button b in lossButtons)
                 {
                     if (!b.Selected)
@@ -702,13 +700,11 @@ namespace DordeRa
                         b.Draw(spriteBatch);
                     }
                 }
-                alphaShader.CurrentTechnique.Passes[0].End();
-                alphaShader.End();
                 spriteBatch.End();
             }
             else if (transState == TransitionState.WinOverlay)
             {
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
 
                 spriteBatch.Draw(aWinnerIsU, new Rectangle((int)outOfTimePos.X, (int)outOfTimePos.Y,
                             aWinnerIsU.Width, aWinnerIsU.Height), Color.White);
@@ -728,9 +724,8 @@ namespace DordeRa
                 spriteBatch.End();
 
 
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                alphaShader.Begin();
-                alphaShader.CurrentTechnique.Passes[0].Begin();
+                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
+                alphaShader.CurrentTechnique.Passes[0].Apply();
                 foreach (Button b in winButtons)
                 {
                     if (!b.Selected)
@@ -738,26 +733,21 @@ namespace DordeRa
                         b.Draw(spriteBatch);
                     }
                 }
-                alphaShader.CurrentTechnique.Passes[0].End();
-                alphaShader.End();
                 spriteBatch.End();
             }
             else if (transState == TransitionState.QuitOverlay)
             {
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                alphaShader.Begin();
-                alphaShader.CurrentTechnique.Passes[0].Begin();
+                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
+                alphaShader.CurrentTechnique.Passes[0].Apply();
 
                 // Dims the scene behind the confirmation box with black through the shader.
                 spriteBatch.Draw(this.fill2, new Rectangle(0, 0, DordeRaGame.GraphicsDevice.Viewport.Width,
                                                                  DordeRaGame.GraphicsDevice.Viewport.Height),
                                                                  Color.White);
 
-                alphaShader.CurrentTechnique.Passes[0].End();
-                alphaShader.End();
                 spriteBatch.End();
 
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
                 spriteBatch.Draw(quitOverlay, new Rectangle((int)quitPos.X, (int)quitPos.Y,
                                                 quitOverlay.Width, quitOverlay.Height),
                                                 Color.White);
@@ -767,9 +757,8 @@ namespace DordeRa
                 quitButtons[Math.Min(currentButton, quitButtons.Count - 1)].Draw(spriteBatch);
                 spriteBatch.End();
 
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                alphaShader.Begin();
-                alphaShader.CurrentTechnique.Passes[0].Begin();
+                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
+                alphaShader.CurrentTechnique.Passes[0].Apply();
                 foreach (Button b in quitButtons)
                 {
                     if (!b.Selected)
@@ -777,8 +766,6 @@ namespace DordeRa
                         b.Draw(spriteBatch);
                     }
                 }
-                alphaShader.CurrentTechnique.Passes[0].End();
-                alphaShader.End();
                 spriteBatch.End();
             }
             else
@@ -786,9 +773,8 @@ namespace DordeRa
                 // The fade value follows opacity only for this draw and goes back to 0.5
                 // afterward, so the overlays' dimmed buttons keep their look.
                 fade.SetValue(opacity);
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                alphaShader.Begin();
-                alphaShader.CurrentTechnique.Passes[0].Begin();
+                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
+                alphaShader.CurrentTechnique.Passes[0].Apply();
 
                 spriteBatch.Draw(this.fill, new Rectangle(0, 0, DordeRaGame.GraphicsDevice.Viewport.Width,
                                                                  DordeRaGame.GraphicsDevice.Viewport.Height),
@@ -802,8 +788,6 @@ namespace DordeRa
                                  0, new Vector2(loadingGraphic.Width / 2 + 1, loadingGraphic.Height / 2 + 1), 1,
                                  SpriteEffects.None, 0);
                 }
-                alphaShader.CurrentTechnique.Passes[0].End();
-                alphaShader.End();
                 spriteBatch.End();
                 fade.SetValue(0.5f);
             }
