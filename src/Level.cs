@@ -80,6 +80,7 @@ namespace DordeRa
         BallCountTransitionTimer ballCountTimer;
 
         bool removeFreeBalls;
+        bool padWasConnected;
 
         #endregion
 
@@ -255,12 +256,14 @@ namespace DordeRa
                 ChangeState(LevelState.Pause);
             }
 
-            // A disconnected pad pauses every frame it stays disconnected, which also blocks
-            // resuming until it reconnects.
-            if (!XInputHelper.GamePads[DordeRaGame.Player].State.IsConnected)
+            // A pad pulled out pauses once, like lost focus; a player on the keyboard has no pad
+            // connected at all and plays on.
+            bool padConnected = XInputHelper.GamePads[DordeRaGame.Player].State.IsConnected;
+            if (padWasConnected && !padConnected)
             {
                 ChangeState(LevelState.Pause);
             }
+            padWasConnected = padConnected;
 
             if (currentState == LevelState.Setup)
             {

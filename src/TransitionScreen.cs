@@ -273,6 +273,8 @@ namespace DordeRa
         public void changeState(TransitionState state)
         {
             transState = state;
+            // A key still held from the screen that asked for this state must wait the delay too.
+            timeSinceKeypress = 0;
         }
 
 
