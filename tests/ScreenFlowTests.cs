@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -121,6 +125,109 @@ namespace DordeRa.Tests
             f.Press(Keys.Down);
             f.Press(Keys.Enter);
             Assert.True(f.Until(() => f.Current is MenuScreen, 300));
+        }
+            [Fact]
+        public void LevelListShowsSavedBestsLocksLaterLevelsWrapsAndStarts()
+        {
+            f.Run(() => DordeRaGame.DordeRaStorage.GameData = new SaveGame
+            {
+                contType = "s", lastLevelIndex = 0, combos = new[] { 7 }, timesRemaining = new[] { 75.25f }
+            });
+            f.ChangeState(GameState.LevelMenu);
+            LevelSelectScreen screen = Assert.IsType<LevelSelectScreen>(f.Current);
+            List<Button> rows = GameFixture.Field<List<Button>>(screen, "buttons");
+
+            Assert.Equal(new[] { "01:15:25", "7", "First Notes" }, GameFixture.Field<string[]>(rows[0], "levelData"));
+            Assert.Equal(new[] { "", "", "Bounce" }, GameFixture.Field<string[]>(rows[1], "levelData"));
+            Assert.Equal(2, GameFixture.Field<int>(screen, "maxSelectable"));
+            f.Press(Keys.Up);
+            Assert.Equal(1, GameFixture.Field<int>(screen, "currentButton"));
+            f.Press(Keys.Down);
+            Assert.Equal(0, GameFixture.Field<int>(screen, "currentButton"));
+            f.Press(Keys.Down);
+
+            f.Press(Keys.Enter);
+            Assert.True(f.Until(() => f.Current is GameScreen, 300));
+            Assert.Equal(1, DordeRaGame.Transitioner.LevelNumber);
+        }
+
+        [Fact]
+        public void OptionsGuitarAndControllerButtonsSetAndSaveTheControllerType()
+        {
+            f.ChangeState(GameState.Options);
+            OptionScreen screen = Assert.IsType<OptionScreen>(f.Current);
+            while (GameFixture.Field<int>(screen, "currentButton") != 0)
+            {
+                f.Press(Keys.Up);
+            }
+            f.Press(Keys.Enter);
+            Assert.IsType<MenuScreen>(f.Current);
+            Assert.Equal(Settings.ControllerType.Guitar, DordeRaGame.Settings.controllerType);
+            Assert.Equal("g", DordeRaGame.DordeRaStorage.GameData.contType);
+
+            f.ChangeState(GameState.Options);
+            Assert.Equal(0, GameFixture.Field<int>(f.Current, "currentButton"));
+            f.Press(Keys.Down);
+            f.Press(Keys.Enter);
+            Assert.Equal(Settings.ControllerType.Standard, DordeRaGame.Settings.controllerType);
+            Assert.Equal("s", DordeRaGame.DordeRaStorage.GameData.contType);
+        }
+
+        [Fact]
+        public void HowToPagesWithAAndBAndLeavesAtEitherEnd()
+        {
+            f.Run(() => DordeRaGame.Transitioner.HowTo.CurScreen = 0);
+            f.ChangeState(GameState.HowTo);
+            HowToScreen howTo = Assert.IsType<HowToScreen>(f.Current);
+            f.Press(Keys.Q);
+            f.Press(Keys.Q);
+            f.Press(Keys.Q);
+            Assert.Equal(3, howTo.CurScreen);
+            f.Press(Keys.W);
+            Assert.Equal(2, howTo.CurScreen);
+            f.Press(Keys.Q);
+            f.Press(Keys.Q);
+            Assert.True(f.Until(() => f.Current is MenuScreen, 300));
+
+            f.ChangeState(GameState.HowTo);
+            Assert.Equal(0, howTo.CurScreen);
+            f.Press(Keys.W);
+            Assert.True(f.Until(() => f.Current is MenuScreen, 300));
+        }
+
+        [Fact]
+        public void CreditsPlayTheirMusicUntilLeft()
+        {
+            f.ChangeState(GameState.Credits);
+            Cue music = GameFixture.Field<Cue>(f.Current, "creditsMusicCue");
+            Assert.True(music.IsPlaying);
+
+            f.Press(Keys.Q);
+            f.Frames(1);
+            Assert.False(music.IsPlaying);
+            Assert.True(f.Until(() => f.Current is MenuScreen, 300));
+        }
+
+        [Fact]
+        public void BuyFullGameWithNobodySignedInShowsTheMessageAndBuysNothing()
+        {
+            OpenMenuAt(5);
+            TextWriter console = Console.Out;
+            StringWriter output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                f.Press(Keys.Enter);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            Assert.Contains("Not Signed in.", output.ToString());
+            Assert.DoesNotContain("marketplace", output.ToString());
+            Assert.True(Guide.IsTrialMode);
+            Assert.IsType<MenuScreen>(f.Current);
         }
     }
 }
