@@ -432,8 +432,8 @@ namespace DordeRa
         {
             DordeRaGame.GraphicsDevice.SetRenderTarget(distortionBuffer);
             DordeRaGame.GraphicsDevice.Clear(NO_DISTORTION);
-            // The render target is set back to the back buffer before GetTexture so the cleared
-            // contents can be read as the starting map.
+            // The render target is set back to the back buffer before the buffer is read as a
+            // texture, so the cleared contents can be read as the starting map.
             DordeRaGame.GraphicsDevice.SetRenderTarget(null);
             distortionMap = distortionBuffer;
 
