@@ -23,12 +23,7 @@ namespace DordeRa.Tests
 
         private static XElement Source(string name)
         {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "DordeRa.csproj")))
-            {
-                dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-            }
-            return XDocument.Load(Path.Combine(dir, "Content", "Levels", name + ".xml")).Root.Element("Asset");
+            return XDocument.Load(Path.Combine(GameFixture.LevelSources(), name + ".xml")).Root.Element("Asset");
         }
 
         private static float[] Numbers(XElement e, string name)

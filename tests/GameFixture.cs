@@ -138,13 +138,35 @@ namespace DordeRa.Tests
         }
 
         /// <summary>
-        /// Lets the menus' 150 ms input delay pass, then holds a key for one frame.
+        /// Lets the menus' 150 ms input delay pass, then holds the keys for one frame.
         /// </summary>
-        public void Press(Keys key)
+        public void Press(params Keys[] keys)
         {
             Frames(10);
-            Frames(1, key);
+            Frames(1, keys);
             Frames(1);
+        }
+
+        /// <summary>
+        /// Content/Levels in the checkout, where the level sources are.
+        /// </summary>
+        public static string LevelSources()
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "DordeRa.csproj")))
+            {
+                dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+            }
+            return Path.Combine(dir, "Content", "Levels");
+        }
+
+        /// <summary>
+        /// Gives or takes the window's focus, as the platform does.
+        /// </summary>
+        public void SetActive(bool active)
+        {
+            Run(() => typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.GamePlatform")
+                .GetProperty("IsActive").SetValue(Field<object>(Game, "Platform"), active));
         }
 
         /// <summary>

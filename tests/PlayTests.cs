@@ -62,9 +62,7 @@ namespace DordeRa.Tests
         /// </summary>
         private void Strum(params Keys[] frets)
         {
-            f.Frames(10);
-            f.Frames(1, frets.Append(Keys.Up).ToArray());
-            f.Frames(1);
+            f.Press(frets.Append(Keys.Up).ToArray());
         }
 
         /// <summary>
@@ -143,11 +141,9 @@ namespace DordeRa.Tests
             Assert.Equal(Level.LevelState.Play, level.CurrentState);
 
             // Losing focus pauses too.
-            f.Run(() => typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.GamePlatform")
-                .GetProperty("IsActive").SetValue(GameFixture.Field<object>(f.Game, "Platform"), false));
+            f.SetActive(false);
             f.Frames(1);
-            f.Run(() => typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.GamePlatform")
-                .GetProperty("IsActive").SetValue(GameFixture.Field<object>(f.Game, "Platform"), true));
+            f.SetActive(true);
             Assert.Equal(Level.LevelState.Pause, level.CurrentState);
 
             // Quit to Arcade asks to end the game; No comes back.

@@ -27,13 +27,8 @@ namespace DordeRa.Tests
         /// </summary>
         public static IEnumerable<object[]> CueNames()
         {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "DordeRa.csproj")))
-            {
-                dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-            }
             var names = new SortedSet<string> { "pause", "switch", "credits", "goal", "break" };
-            foreach (string file in Directory.GetFiles(Path.Combine(dir, "Content", "Levels"), "*.xml"))
+            foreach (string file in Directory.GetFiles(GameFixture.LevelSources(), "*.xml"))
             {
                 names.UnionWith(XDocument.Load(file).Descendants()
                     .Where(e => e.Name.LocalName.EndsWith("Cue") || e.Name.LocalName == "cueName")
