@@ -83,9 +83,13 @@ namespace DordeRa
             this.initAngle = this.angle = -angle;
             this.finalAngle = -finalAngle;
             this.dAngle = dAngle;
-            // Keeps the sweep range increasing, so the sweep turns at initAngle and at finalAngle.
+            // Keeps the sweep range increasing, so the sweep turns at initAngle and at finalAngle;
+            // negating reverses the order, so the two bounds swap.
             if (initAngle > this.finalAngle)
-                this.finalAngle = (float)((2.0 * Math.PI) - finalAngle);
+            {
+                this.finalAngle = initAngle;
+                initAngle = -finalAngle;
+            }
             // Steps once ahead so a sweep does not start on its lower bound and reverse at once.
             this.angle += this.dAngle;
 

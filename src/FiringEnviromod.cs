@@ -96,7 +96,9 @@ namespace DordeRa
                 {
                     ball.IsCaptured = true;
                     capturedBalls.Enqueue(ball);
-                    ChangeState(FiringState.HasBall);
+                    // A stall under way plays out; StallCompleted shows the held ball afterwards.
+                    if (currentState != FiringState.Stalling)
+                        ChangeState(FiringState.HasBall);
 
                     // The timer for this ball calls Release when it runs out, so an unfired ball
                     // drops out on its own.
@@ -168,8 +170,8 @@ namespace DordeRa
                 ballTimers.RemoveFirst();
 
                 // Firing hands the state to the animation callback, but Release goes to Rest
-                // itself once the queue is empty.
-                if (capturedBalls.Count == 0)
+                // itself once the queue is empty, unless a stall is under way.
+                if (capturedBalls.Count == 0 && currentState != FiringState.Stalling && currentState != FiringState.Stalled)
                 {
                     ChangeState(FiringState.Rest);
                 }

@@ -61,10 +61,9 @@ namespace DordeRa
         private bool kbRightTriggerWasReleased;
         private Vector2 lastStick;
         /// <summary>
-        /// This flag is static, so it is shared by every GamePadHelper instance. Each constructor
-        /// resets it to true.
+        /// Each pad's own stick; the constructor starts it as true.
         /// </summary>
-        private static bool wasStickCentered;
+        private bool wasStickCentered;
         private GamePadState state;
 
         /// <summary>
@@ -162,7 +161,7 @@ namespace DordeRa
             // Starting at zero and centered lets the first stick push after construction count as
             // a fresh flick.
             lastStick = new Vector2(0f, 0f);
-            GamePadHelper.wasStickCentered = true;
+            wasStickCentered = true;
         }
 
         /// <summary>
@@ -1004,7 +1003,7 @@ namespace DordeRa
                     // false.
                     if (!envmodPressed)
                         ballLaunchHandler(udPressed[0] || stickStatus[0]);
-                    else
+                    else if (envmodHandler != null)
                         envmodHandler(colors.ToArray());
                 }
             }

@@ -86,6 +86,8 @@ namespace DordeRa
                        // Colours must be removed with their note to keep the indices matched.
                        notes.RemoveAt(i);
                        colors.RemoveAt(i);
+                       // The next note has shifted into index i and still has to move.
+                       i--;
                       
                        
                    }
@@ -156,8 +158,7 @@ namespace DordeRa
 
         public override void Draw(SpriteBatch spriteBatch, float scale)
         {
-            // Restarts the batch in Deferred mode so each note can be drawn inside its own colour
-            // pass.
+            // Restarts the batch in Immediate mode so each note is drawn with its own colour applied.
             spriteBatch.End();
             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend); 
               

@@ -202,10 +202,11 @@ namespace DordeRa
             // Update the time of each wave
             //  Waves are added to the end of distortionWaves, so we inspect from
             //  First to Last
-            for (LinkedListNode<DistortionWave> curWaveNode = distortionWaves.First;
+            for (LinkedListNode<DistortionWave> curWaveNode = distortionWaves.First, nextWaveNode;
                 curWaveNode != null;
-                curWaveNode = curWaveNode.Next)
+                curWaveNode = nextWaveNode)
             {
+                nextWaveNode = curWaveNode.Next;
                 DistortionWave curWave = curWaveNode.Value;
                 // DistortionWave is a struct, so the copy is changed and then written back into
                 // the node further down.
@@ -213,8 +214,7 @@ namespace DordeRa
 
                 if (curWave.timeElapsed > MAX_DISTORTION_TIME)
                 {
-                    // Remove does not clear the node's Next link here, so the loop can carry on to
-                    // the following node.
+                    // Remove clears the node's Next link, so the loop goes on from nextWaveNode.
                     distortionWaves.Remove(curWaveNode);
                 }
 

@@ -62,11 +62,11 @@ namespace DordeRa
             {
                 // Compare magnitudes, think about it    =/
                 // Seems contrary to what you think, bear with me here
-                if (vert1.Length() < vert2.Length())
+                if (offset1.Length() < offset2.Length())
                 {
                     return 1;
                 }
-                else if (vert1.Length() > vert2.Length())
+                else if (offset1.Length() > offset2.Length())
                 {
                     return -1;
                 }

@@ -75,6 +75,44 @@ namespace DordeRa.Tests
             });
         }
 
+        [Fact]
+        public void SweepingSpringTurnsOnlyBetweenItsTwoAngles()
+        {
+            float[] range = fixture.Run(() =>
+            {
+                Animation anim = new Animation("Objects/SpringGreenAnim", 6, 150, 0.3f);
+                FiringEnviromod spring = EnviromodFactory.ProcessFiringEnviromod(new FiringEnviromodContent
+                {
+                    restTexture = "Objects/SpringGreen", stalledTexture = "Objects/SpringStalled", hasBallAnim = anim,
+                    firingAnim = anim, stallAnim = anim, cueName = "springGreen", color = "Green",
+                    initAngle = 0f, finalAngle = 1f, rotRate = 0.05f, rotType = "sweep"
+                });
+                float min = float.MaxValue, max = float.MinValue;
+                for (int i = 0; i < 200; i++)
+                {
+                    spring.Update(1 / 60f);
+                    float angle = GameFixture.Field<float>(spring, "angle");
+                    min = Math.Min(min, angle);
+                    max = Math.Max(max, angle);
+                }
+                return new[] { min, max };
+            });
+
+            // Drawn angles are negated and turned by the sprite's quarter turn: 0..1 becomes
+            // pi/2 - 1..pi/2, give or take one step.
+            Assert.InRange(range[0], MathF.PI / 2 - 1.06f, MathF.PI / 2 - 0.9f);
+            Assert.InRange(range[1], MathF.PI / 2 - 0.1f, MathF.PI / 2 + 0.06f);
+        }
+
+        [Fact]
+        public void OutlineSortPutsTheFartherOfTwoPointsInOneDirectionFirst()
+        {
+            VertexCompare compare = new VertexCompare(new Vector2(10, 10));
+
+            Assert.Equal(1, compare.Compare(new Vector2(8, 10), new Vector2(6, 10)));
+            Assert.Equal(-1, compare.Compare(new Vector2(6, 10), new Vector2(8, 10)));
+        }
+
         [Theory]
         [InlineData(1)]
         [InlineData(2)]

@@ -117,6 +117,32 @@ namespace DordeRa.Tests
         }
 
         [Fact]
+        public void StickFlickLaunchesOnceUntilCentredAndFretsNeedNoEnvmodHandler()
+        {
+            StartLevel(0);
+            int launches = 0;
+            f.Run(() =>
+            {
+                GamePadHelper pad = XInputHelper.GamePads[DordeRaGame.Player];
+                pad.UnloadEventHandlers();
+                pad.AddBallLaunchEventHandler(up => { launches++; return true; });
+            });
+            f.Frames(10);
+
+            // V pushes the stick up; rolling it to X without centring fires nothing more, even
+            // though the other players' sticks are centred.
+            f.Frames(1, Keys.V);
+            f.Frames(1, Keys.X);
+            Assert.Equal(1, launches);
+            f.Frames(2);
+            f.Frames(1, Keys.X);
+            Assert.Equal(2, launches);
+
+            f.Frames(1, Keys.Q, Keys.Up);
+            Assert.Equal(2, launches);
+        }
+
+        [Fact]
         public void PauseStopsTimerAndMusicAndItsMenuResumesResetsAndQuits()
         {
             Level level = StartLevel(0);
