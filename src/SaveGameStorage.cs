@@ -75,6 +75,8 @@ namespace DordeRa
             defaultData.lastLevelIndex = -1;
             // "s" matches the Standard controller default.
             defaultData.contType = "s";
+            // Used until a load replaces it, so scores and preferences work with saving off too.
+            gameData = defaultData;
             containerName = "Audiball";
             fileName = "AudiballSave.xml";
             // Cleared for the session once the player declines or dismisses device selection.
@@ -169,14 +171,26 @@ namespace DordeRa
                 if (device != null && device.IsConnected)
                 {
                     StorageContainer container = device.OpenContainer(containerName);
-                    string filename = Path.Combine(container.Path, fileName);
-                    // FileMode.Create replaces the whole previous save file.
-                    FileStream stream = File.Open(filename, FileMode.Create);
-                    XmlSerializer saver = new XmlSerializer(typeof(SaveGame));
+                    try
+                    {
+                        string filename = Path.Combine(container.Path, fileName);
+                        // FileMode.Create replaces the whole previous save file.
+                        FileStream stream = File.Open(filename, FileMode.Create);
+                        try
+                        {
+                            XmlSerializer saver = new XmlSerializer(typeof(SaveGame));
 
-                    saver.Serialize(stream, gameData);
-                    stream.Close();
-                    container.Dispose();
+                            saver.Serialize(stream, gameData);
+                        }
+                        finally
+                        {
+                            stream.Close();
+                        }
+                    }
+                    finally
+                    {
+                        container.Dispose();
+                    }
                 }
                 else if (device == null)
                 {
@@ -207,28 +221,34 @@ namespace DordeRa
                 if (device != null && device.IsConnected)
                 {
                     StorageContainer container = device.OpenContainer(containerName);
-                    string filename = Path.Combine(container.Path, fileName);
-
-                    //Load data to default
-                    if (!File.Exists(filename))
+                    try
                     {
-                        // gameData then shares the defaultData instance, so later score updates
-                        // also change the defaults.
-                        gameData = defaultData;
-                    }
+                        string filename = Path.Combine(container.Path, fileName);
 
-                    FileStream stream = File.Open(filename, FileMode.OpenOrCreate, FileAccess.Read);
-                    XmlSerializer loader = new XmlSerializer(typeof(SaveGame));
-                    try {
-                        gameData = (SaveGame)loader.Deserialize(stream);
-                    } catch (InvalidOperationException e) {//If the contruct is wrong, no save data was loaded
-                        Console.WriteLine("Exception in Load Save!");
-                        Console.WriteLine(e.Message);
-                        gameData = defaultData;
-                    }
-                    stream.Close();
+                        //Load data to default
+                        if (!File.Exists(filename))
+                        {
+                            // gameData then shares the defaultData instance, so later score updates
+                            // also change the defaults.
+                            gameData = defaultData;
+                        }
 
-                    container.Dispose();
+                        FileStream stream = File.Open(filename, FileMode.OpenOrCreate, FileAccess.Read);
+                        XmlSerializer loader = new XmlSerializer(typeof(SaveGame));
+                        try {
+                            gameData = (SaveGame)loader.Deserialize(stream);
+                        } catch (InvalidOperationException e) {//If the contruct is wrong, no save data was loaded
+                            Console.WriteLine("Exception in Load Save!");
+                            Console.WriteLine(e.Message);
+                            gameData = defaultData;
+                        } finally {
+                            stream.Close();
+                        }
+                    }
+                    finally
+                    {
+                        container.Dispose();
+                    }
                 } 
                 else if (device == null)
                 {

@@ -129,14 +129,20 @@ namespace DordeRa
         public Keys Player4RightShoulder = Keys.D4;
 
         /// <summary>
-        /// Overwrites any existing file; an exception while writing leaves the stream open.
+        /// Overwrites any existing file; the stream is closed even if writing fails.
         /// </summary>
         public void Save(string filename)
         {
             Stream Stream = File.Create(filename);
-            XmlSerializer Serialize = new XmlSerializer(typeof(Settings));
-            Serialize.Serialize(Stream, this);
-            Stream.Close();
+            try
+            {
+                XmlSerializer Serialize = new XmlSerializer(typeof(Settings));
+                Serialize.Serialize(Stream, this);
+            }
+            finally
+            {
+                Stream.Close();
+            }
         }
 
         /// <summary>
@@ -145,10 +151,16 @@ namespace DordeRa
         public static Settings Load(string filename)
         {
             Stream Stream = File.OpenRead(filename);
-            XmlSerializer Serialize = new XmlSerializer(typeof(Settings));
-            object value = Serialize.Deserialize(Stream);
-            Stream.Close();
-            return ((Settings)(value));
+            try
+            {
+                XmlSerializer Serialize = new XmlSerializer(typeof(Settings));
+                object value = Serialize.Deserialize(Stream);
+                return ((Settings)(value));
+            }
+            finally
+            {
+                Stream.Close();
+            }
         }
         /// <summary>
         /// Per-entry timer lengths in seconds, indexed by the caller; entry 0 is zero.

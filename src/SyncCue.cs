@@ -65,9 +65,10 @@ namespace DordeRa
         /// </summary>
         public void Play()
         {
-            // Guards against playing twice; after Pause this also calls Play on the paused cue to
-            // resume it.
-            if (!isPlaying)
+            // Guards against playing twice; after Pause the paused cue is resumed.
+            if (mainCue.IsPaused)
+                mainCue.Resume();
+            else if (!isPlaying)
                 mainCue.Play();
             isPlaying = true;
         }
@@ -75,8 +76,9 @@ namespace DordeRa
         public void Stop()
         {
             // A cue cannot be replayed once stopped, so it is disposed and replaced with a new one
-            // from the same name; a paused or never-started cue is left as is.
-            if (mainCue.IsPlaying)
+            // from the same name, also when it has finished on its own; a paused or never-started
+            // cue is left as is.
+            if (isPlaying || mainCue.IsPlaying)
             {
                 SoundManager.Stop(mainCue);
                 isPlaying = false;

@@ -497,10 +497,10 @@ namespace DordeRa
 
                     maxComboTxt = "Max Combo: " + maxStreak;
                     // For example, 83.47 seconds left gives 01:23. The hundredths come from the
-                    // fraction above the level's whole remaining seconds, so 47 here.
+                    // fraction above the whole remaining seconds, so 47 here.
                     int minutes = (int)(timeRemaining / 60);
                     int seconds = (int)(timeRemaining % 60);
-                    int cents = (int)((timeRemaining - (int)currentLevel.RemainingTime) * 100);
+                    int cents = (int)((timeRemaining - (int)timeRemaining) * 100);
                     timeLeftTxt = "Time Left: " + string.Format("{0:00}:{1:00}:{2:00}", minutes, seconds, cents);
                     if (timeSinceKeypress > keypressDelay &&
                         overlayTimer >= OVERLAY_TIMER_DELAY)
@@ -533,7 +533,7 @@ namespace DordeRa
                             Cue sound = SoundManager.GetCue("pause");
                             sound.Play();
                             //save game
-                            DordeRaGame.DordeRaStorage.saveLevel(currentLevel.MaxStreak, (float)currentLevel.RemainingTime, levelIndex);
+                            DordeRaGame.DordeRaStorage.saveLevel(maxStreak, timeRemaining, levelIndex);
                             currentButton = 0; // reset button
                         }
                     }

@@ -53,6 +53,21 @@ namespace DordeRa.Tests
         }
 
         [Fact]
+        public void SyncCuePlaysAgainAfterFinishingOnItsOwn()
+        {
+            SyncCue cue = f.Run(() => { SyncCue c = new SyncCue("switch"); c.Play(); return c; });
+            Assert.True(f.Until(() => !cue.MainCue.IsPlaying, 600));
+
+            f.Run(() =>
+            {
+                cue.Stop();
+                cue.Play();
+                Assert.True(cue.MainCue.IsPlaying);
+                cue.Stop();
+            });
+        }
+
+        [Fact]
         public void DynamicTrackRoundTrips()
         {
             f.Run(() =>

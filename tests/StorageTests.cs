@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Storage;
 using Xunit;
@@ -41,6 +43,32 @@ namespace DordeRa.Tests
             Assert.Equal(new[] { 4, 0, 3 }, reloaded.GameData.combos);
             Assert.Equal(new[] { 50f, 0f, 10f }, reloaded.GameData.timesRemaining);
             Assert.Equal(2, reloaded.GameData.lastLevelIndex);
+        }
+
+        [Fact]
+        public void DismissedStorageSelectorLeavesDefaultsToPlayWithAndSavesNothing()
+        {
+            Guide.IsTrialMode = false;
+            SaveGameStorage storage = new SaveGameStorage();
+            object dismissed = Activator.CreateInstance(typeof(Guide).GetNestedType("GuideResult", BindingFlags.NonPublic), new object[] { null, null });
+            typeof(SaveGameStorage).GetMethod("asynchLoadData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(storage, new[] { dismissed });
+
+            storage.saveLevel(4, 30f, 0);
+
+            Assert.Equal(new[] { 4 }, storage.GameData.combos);
+            Assert.False(Directory.Exists(StorageDevice.RootPath));
+        }
+
+        [Fact]
+        public void MalformedSettingsFileFailsToLoadAndIsWrittenAnew()
+        {
+            Directory.CreateDirectory(StorageDevice.RootPath);
+            string file = Path.Combine(StorageDevice.RootPath, "Settings.xml");
+            File.WriteAllText(file, "<Other/>");
+
+            Assert.ThrowsAny<InvalidOperationException>(() => Settings.Load(file));
+            new Settings().Save(file);
+            Assert.Equal(Keys.P, Settings.Load(file).Player1Start);
         }
 
         [Fact]
