@@ -26,36 +26,34 @@ namespace DordeRa
             string name = DordeRaGame.Transitioner.Levels.LevelNames[DordeRaGame.Transitioner.LevelNumber];
             // Fields are read in the exact order they were written; adding or reordering one here
             // means the content writer must change to match.
-            string tips = input.ReadString();
-            string maxAttempt = input.ReadString();
-            string maxTime = input.ReadString();
+            string envModName = input.ReadString();
+            string goalName = input.ReadString();
+            string launcherName = input.ReadString();
+            Int32 numBalls = input.ReadInt32();
+            Int32 totalTime = input.ReadInt32();
             Int32 levelWidth = input.ReadInt32();
             Int32 levelHeight = input.ReadInt32();
-            Int32 numBoxes = input.ReadInt32();
-            Int32 numBalls = input.ReadInt32();
-            // The counts read above are not checked against the lengths of these arrays.
-            Vector2[] boxPositions = input.ReadObject<Vector2[]>();
-            Vector2[] ballPositions = input.ReadObject<Vector2[]>();
-            float[] ballRotations = input.ReadObject<float[]>();
-            Vector2 spawnerPosition = input.ReadVector2();
-            Single spawnAngle = input.ReadSingle();
-            float scale = input.ReadSingle();
-            string bronze = input.ReadString();
-            string silver = input.ReadString();
-            string gold = input.ReadString();
-            string song = input.ReadString();
-            float percentThreshold = input.ReadSingle();
-            int[] endCriteria = input.ReadObject<int[]>();
-            int[] bronzeStars = input.ReadObject<int[]>();
-            int[] silverStars = input.ReadObject<int[]>();
-            int[] goldStars = input.ReadObject<int[]>();
+            Vector2[] launcherPositions = input.ReadObject<Vector2[]>();
+            Vector2[] launchVects = input.ReadObject<Vector2[]>();
+            float[] launchDelays = input.ReadObject<float[]>();
+            Vector2 goalPos = input.ReadVector2();
+            Single goalGravity = input.ReadSingle();
+            float goalActDistance = input.ReadSingle();
+            string backgroundCue = input.ReadString();
+            string strumUpCue = input.ReadString();
+            string strumDownCue = input.ReadString();
+            string collideCue = input.ReadString();
+            float cueTimerLength = input.ReadSingle();
+            int[] comboCounts = input.ReadObject<int[]>();
+            int[] ballCounts = input.ReadObject<int[]>();
+            int[] maxComboCounts = input.ReadObject<int[]>();
+            int[] ballCountTransitions = input.ReadObject<int[]>();
 
-            Level level = new Level(
-                name, tips, maxAttempt, maxTime, levelWidth, levelHeight,
-                numBoxes, numBalls, boxPositions, ballPositions, ballRotations, spawnerPosition,
-                spawnAngle, scale, bronze, silver, gold, song, percentThreshold, endCriteria,
-                bronzeStars, silverStars, goldStars);
-            return level;
+            return new Level(
+                name, envModName, goalName, launcherName, numBalls, totalTime,
+                levelWidth, levelHeight, launcherPositions, launchVects, launchDelays, goalPos,
+                goalGravity, goalActDistance, backgroundCue, strumUpCue, strumDownCue, collideCue,
+                cueTimerLength, comboCounts, ballCounts, maxComboCounts, ballCountTransitions);
         }
     }
 }
