@@ -1,11 +1,11 @@
 namespace DordeRa
 {
     /// <summary>
-    /// A call back function for firing enviromods
+    /// Called on a strum to launch a ball
     /// </summary>
     /// <param name="strumUp">True if the strum input was up</param>
     /// <returns>
-    /// True if the firing enviromod is not ready to fire
+    /// True if a ball was launched
     /// </returns>
     public delegate bool BallLaunchEventHandler(bool strumUp);
 }

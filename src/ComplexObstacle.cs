@@ -73,7 +73,7 @@ namespace DordeRa
                 Vector2((float)(int)Math.Round(collision.X-(position.X-texture.Width/2)),
                         (float)(int)Math.Round((position.Y+ texture.Height/2)-collision.Y));
             float minDist = 1000000;
-            int shortPair=0;
+            int nearestIndex=0;
             for (int i = 0; i < edge.Length; i++)
             {
                 float dist = (float)Math.Sqrt(((edge[i].X - corner.X) * (edge[i].X - corner.X)) + ((edge[i].Y - corner.Y) * (edge[i].Y - corner.Y)));
@@ -81,33 +81,31 @@ namespace DordeRa
                 if (dist <= minDist)
                 {
                     minDist = dist;
-                    shortPair = i;
+                    nearestIndex = i;
                   
                 }
             }
             Vector2 edge1;
             Vector2 edge2;
             // Near either end of the outline the neighbours wrap around the array, treating the
-            // edge as a closed loop; e.g. with 10 points and shortPair 9, edge2 is edge[1].
-            if (shortPair >= DELTA_POINTS)
+            // edge as a closed loop; e.g. with 10 points and nearestIndex 9, edge2 is edge[1].
+            if (nearestIndex >= DELTA_POINTS)
             {
-                if (shortPair < edge.Length - DELTA_POINTS)
+                if (nearestIndex < edge.Length - DELTA_POINTS)
                 {
-                    edge1 = edge[shortPair - DELTA_POINTS];
-                    edge2 = edge[shortPair + DELTA_POINTS];
+                    edge1 = edge[nearestIndex - DELTA_POINTS];
+                    edge2 = edge[nearestIndex + DELTA_POINTS];
                 }
                 else
                 {
-                    edge1 = edge[shortPair - DELTA_POINTS];
-                    int tempInt = edge.Length - shortPair;
-                    edge2 = edge[DELTA_POINTS - tempInt];
+                    edge1 = edge[nearestIndex - DELTA_POINTS];
+                    edge2 = edge[DELTA_POINTS - (edge.Length - nearestIndex)];
                 }
             }
             else
             {
-                edge2 = edge[shortPair + DELTA_POINTS];
-                int tempInt = DELTA_POINTS - shortPair;
-                edge1 = edge[edge.Length - tempInt];
+                edge2 = edge[nearestIndex + DELTA_POINTS];
+                edge1 = edge[edge.Length - (DELTA_POINTS - nearestIndex)];
             }
 
             Vector2 aveEdge;

@@ -12,10 +12,10 @@ namespace DordeRa
             Animation hasBallAnim, Animation firingAnim, Animation stallAnim, 
             string cueName, Vector2 position, EnvModColor color, float cannonPower,
             float initAngle, float finalAngle, float dAngle, 
-            string rotRate, SplineCurve curve, float collideTime) 
+            string rotType, SplineCurve curve, float collideTime) 
             : base(assetName, stalledTextureName, 
             hasBallAnim, firingAnim, stallAnim, cueName, position, color, 
-                  initAngle, finalAngle, dAngle, rotRate, curve, collideTime)
+                  initAngle, finalAngle, dAngle, rotType, curve, collideTime)
         { 
         }
 

@@ -8,9 +8,9 @@ namespace DordeRa
     {
         public EnviromodSpeedUp(string assetName, string stalledTextureName, Animation hasBallAnim, Animation firingAnim, Animation stallAnim,
             string cueName, Vector2 position, EnvModColor color, float cannonPower, 
-            float initAngle, float finalAngle, float dAngle, string rotRate, 
+            float initAngle, float finalAngle, float dAngle, string rotType, 
             SplineCurve curve, float collideTime)
-            : base(assetName, stalledTextureName, hasBallAnim, firingAnim, stallAnim, cueName, position, color, initAngle, finalAngle, dAngle, rotRate, curve, collideTime)
+            : base(assetName, stalledTextureName, hasBallAnim, firingAnim, stallAnim, cueName, position, color, initAngle, finalAngle, dAngle, rotType, curve, collideTime)
         {
 
         }

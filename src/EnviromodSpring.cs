@@ -20,9 +20,9 @@ namespace DordeRa
 
         public EnviromodSpring(string assetName, string stalledTextureName, Animation hasBallAnim, Animation firingAnim, Animation stallAnim, string cueName,
             Vector2 position, EnvModColor color, float cannonPower,
-            float initAngle, float finalAngle, float dAngle, string rotRate, SplineCurve curve, float collideTime)
+            float initAngle, float finalAngle, float dAngle, string rotType, SplineCurve curve, float collideTime)
             : base(assetName, stalledTextureName, hasBallAnim, firingAnim, stallAnim, cueName, position, color, initAngle, finalAngle, dAngle,
-            rotRate, curve, collideTime)
+            rotType, curve, collideTime)
         {
             this.cannonPower = cannonPower;
         }

@@ -17,23 +17,23 @@ namespace DordeRa
         {
             this.mass = 500;
         }
-        protected override void Act(Ball ball, Microsoft.Xna.Framework.Vector2 collision)
+        protected override void Act(Ball ball, Vector2 collision)
         {
             base.Act(ball, collision);
-            Vector2 towardsPeg = Vector2.Normalize(Vector2.Add(ball.Position, -1 * position));
-            float scalar = Math.Abs(Vector2.Dot(ball.Velocity, towardsPeg));
+            Vector2 normal = Vector2.Normalize(Vector2.Add(ball.Position, -1 * position));
+            float scalar = Math.Abs(Vector2.Dot(ball.Velocity, normal));
             // The impulse grows with the square root of the ball's speed toward the peg times both
             // masses.
-            towardsPeg = towardsPeg * (float)Math.Sqrt(scalar * ball.Mass * mass);
+            normal = normal * (float)Math.Sqrt(scalar * ball.Mass * mass);
 
             #region Add noise to perturb the ball
             Random r = DordeRaGame.Random;
             // Each axis gets a random offset in the range ±5, that is ±0.5 times NOISE_DAMPNER.
-            towardsPeg.X += (float)((r.NextDouble() - .5) * NOISE_DAMPNER);
-            towardsPeg.Y += (float)((r.NextDouble() - .5) * NOISE_DAMPNER);
+            normal.X += (float)((r.NextDouble() - .5) * NOISE_DAMPNER);
+            normal.Y += (float)((r.NextDouble() - .5) * NOISE_DAMPNER);
             #endregion
 
-            Vector2 deltaV = 2 * towardsPeg / ball.Mass;
+            Vector2 deltaV = 2 * normal / ball.Mass;
             ball.Velocity = ball.Velocity + deltaV;
         }    
     }

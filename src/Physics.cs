@@ -59,7 +59,7 @@ namespace DordeRa
         /// </summary>
         public static Vector2 Collide2(Vector2 tangent, Actor actor1, Actor actor2, float timeElapsed)
         {
-            Vector2 ball2New = actor1.Velocity;
+            Vector2 newVelocity = actor1.Velocity;
 
             if (actor2.Velocity != Vector2.Zero)
             {
@@ -74,13 +74,13 @@ namespace DordeRa
 
                 // The X share scales with the cosine of the angle between the directions and the Y
                 // share with its sine; both are divided by the total mass.
-                ball2New = actor1.Velocity +
+                newVelocity = actor1.Velocity +
                     new Vector2(actor2.Velocity.X / (actor1.Mass + actor2.Mass) * dot,
                        (float)(actor2.Velocity.Y / (actor1.Mass + actor2.Mass)
                         * Math.Sin(Math.Acos(dot))));
             }
 
-            return Collide(tangent, new Ball("Ball", Vector2.Zero, ball2New), timeElapsed);
+            return Collide(tangent, new Ball("Ball", Vector2.Zero, newVelocity), timeElapsed);
         }
 
         /// <summary>

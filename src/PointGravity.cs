@@ -17,15 +17,15 @@ namespace DordeRa
 
         #region Constructors
         /// <summary>
-        /// The collideTime parameter is used as the reach; the timeout is always .01.
+        /// maxActDist is the reach; the collide timeout is always .01.
         /// </summary>
-        public PointGravity(string assetName, Vector2 position, float gravity,SplineCurve curve, float collideTime)
+        public PointGravity(string assetName, Vector2 position, float gravity,SplineCurve curve, float maxActDist)
             : base(assetName, position, 0, curve, .01f)
         {
 
             // Scaled by 10000 so level values stay small; a negative value pushes.
             this.gravity = gravity*10000;
-            if (collideTime == 0)
+            if (maxActDist == 0)
             {
                 // With no reach given, the reach is where the pull falls to about 0.01; e.g.
                 // gravity 1 gives sqrt(1000000) = 1000.
@@ -33,7 +33,7 @@ namespace DordeRa
             }
             else
             {
-                this.checkLimit = collideTime;
+                this.checkLimit = maxActDist;
             }
             rotRate = .07f;
         }

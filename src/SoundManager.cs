@@ -32,7 +32,7 @@ namespace DordeRa
             audioEngine.Dispose();
         }
 
-        public static void Update(GameTime elapsedTime)
+        public static void Update(GameTime gameTime)
         {
             // Must be called every frame for XACT cues to advance and finish.
             audioEngine.Update();

@@ -115,7 +115,7 @@ namespace DordeRa
         private Effect alphaShader;
         private EffectParameter fade;
 
-        private Vector2 drawnPosition;
+        private Vector2 loadingPos;
         private Vector2 outOfTimePos;
         private Vector2 ballsLeftPos;
         private Vector2 maxComboPos;
@@ -230,7 +230,7 @@ namespace DordeRa
 
             // Loading graphic anchor, 250 by 100 pixels in from the bottom-right corner of the
             // viewport.
-            drawnPosition = new Vector2(DordeRaGame.GraphicsDevice.Viewport.Width - 250,
+            loadingPos = new Vector2(DordeRaGame.GraphicsDevice.Viewport.Width - 250,
                 DordeRaGame.GraphicsDevice.Viewport.Height - 100);
 
             lossButtons = new List<Button>();
@@ -785,7 +785,7 @@ namespace DordeRa
                 // to load.
                 if (opacity >= 0.95 && nextlevelIndex >= 0)
                 {
-                    spriteBatch.Draw(loadingGraphic, drawnPosition,
+                    spriteBatch.Draw(loadingGraphic, loadingPos,
                              new Rectangle(0, 0, loadingGraphic.Width, loadingGraphic.Height), Color.White,
                                  0, new Vector2(loadingGraphic.Width / 2 + 1, loadingGraphic.Height / 2 + 1), 1,
                                  SpriteEffects.None, 0);
