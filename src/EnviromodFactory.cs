@@ -46,11 +46,8 @@ namespace DordeRa
             if (obstacleCont.type.Equals("Terrain")) {
                 // Terrain gets an empty curve with period zero, so any motionData on it is ignored
                 // and it never moves.
-                Vector2[] degenerateVers = new Vector2[0];
-                float[] degenerateParam = new float[0];
-                float degeneratePeriod = 0f;
                 return new TerrainObstacle(obstacleCont.assetName, obstacleCont.position, 0f,
-                    new SplineCurve(degenerateVers,degenerateParam,degeneratePeriod), obstacleCont.collideTime);
+                    new SplineCurve(new Vector2[0], new float[0], 0f), obstacleCont.collideTime);
             }
             else if (obstacleCont.type.Equals("Peg"))
             {
@@ -70,8 +67,7 @@ namespace DordeRa
 
             else if (edges.ContainsKey(obstacleCont.assetName))
             {//need to be clear that always parse before building enviromod
-                ComplexObstacle ret = new ComplexObstacle(obstacleCont.assetName, obstacleCont.position, edges[obstacleCont.assetName], obstacleCont.angle, animationCurve, obstacleCont.collideTime);
-                return ret;
+                return new ComplexObstacle(obstacleCont.assetName, obstacleCont.position, edges[obstacleCont.assetName], obstacleCont.angle, animationCurve, obstacleCont.collideTime);
             }
             else
             {
@@ -306,10 +302,7 @@ namespace DordeRa
          */
         public static void PopulateNoteEdges()
         {
-            Vector2[] degenerateVers = new Vector2[0];
-            float[] degenerateParam = new float[0];
-            float degeneratePeriod = 0f;
-            SplineCurve degenerateCurve = new SplineCurve(degenerateVers, degenerateParam, degeneratePeriod);
+            SplineCurve degenerateCurve = new SplineCurve(new Vector2[0], new float[0], 0f);
             string[] notes = {"clef-bass",
                                 "clef-treble",
                                 "note-whole",
@@ -357,7 +350,7 @@ namespace DordeRa
                     // anti-aliased fringes are left out of the outline. The data is row-major, so
                     // pixel (i, p) sits at index i + p * Width; for a 4x3 texture, pixel (1, 2) is
                     // at index 9.
-                    if (arr[i + (p * tex.Width)].A >= 85)
+                    if (arr[i + (p * tex.Width)].A >= Physics.ALPHA_ERROR)
                     {
                         points[i].Set(p, true);
                     }

@@ -13,7 +13,7 @@ namespace DordeRa
 	{
 		private delegate bool FretCheck();
 
-		private HUD.FretCheck[] fretChecks;
+		private FretCheck[] fretChecks;
 
 		private const float COMBO_CHANGE_TIME = 1.5f;
 
@@ -94,35 +94,35 @@ namespace DordeRa
 
 		public HUD(Level level)
 		{
-			this.topTexture = DordeRaGame.ContentManager.Load<Texture2D>("HUD\\HUD_top");
-			this.bottomTexture = DordeRaGame.ContentManager.Load<Texture2D>("HUD\\HUD_bottom");
-			this.ballMeterOutlineTexture = DordeRaGame.ContentManager.Load<Texture2D>("HUD\\balls_bottom");
-			this.ballMeterFillTexture = DordeRaGame.ContentManager.Load<Texture2D>("HUD\\balls_top");
-			this.timerFont = DordeRaGame.ContentManager.Load<SpriteFont>("HUD\\HUDTimerFont");
-			this.levelFont = DordeRaGame.ContentManager.Load<SpriteFont>("HUD\\LevelFont");
-			this.comboFont = DordeRaGame.ContentManager.Load<SpriteFont>("HUD\\ComboFont");
-			this.ballCountFont = DordeRaGame.ContentManager.Load<SpriteFont>("HUD\\BallCountFont");
+			this.topTexture = DordeRaGame.ContentManager.Load<Texture2D>(TOP_TEX_NAME);
+			this.bottomTexture = DordeRaGame.ContentManager.Load<Texture2D>(BOTTOM_TEX_NAME);
+			this.ballMeterOutlineTexture = DordeRaGame.ContentManager.Load<Texture2D>(BALL_METER_OUTLINE_NAME);
+			this.ballMeterFillTexture = DordeRaGame.ContentManager.Load<Texture2D>(BALL_METER_FILL_NAME);
+			this.timerFont = DordeRaGame.ContentManager.Load<SpriteFont>(TIMER_FONT_NAME);
+			this.levelFont = DordeRaGame.ContentManager.Load<SpriteFont>(LEVEL_FONT_NAME);
+			this.comboFont = DordeRaGame.ContentManager.Load<SpriteFont>(COMBO_FONT_NAME);
+			this.ballCountFont = DordeRaGame.ContentManager.Load<SpriteFont>(BALL_COUNT_FONT_NAME);
 			this.level = level;
 			// When the countdown expires, the timer calls the level's ChangeState.
 			this.timer = new HUDTimer(level.TotalTime, new HUDTimer.HUDCallback(level.ChangeState));
 			this.level.AddActiveComboEventHandler(new BallManager.ActiveComboEventHandler(this.ActiveComboChanged));
-			this.fretOffTextures = new Texture2D[6];
-			this.fretOnTextures = new Texture2D[6];
-			for (int i = 1; i < 6; i++)
+			this.fretOffTextures = new Texture2D[(int)Enviromod.EnvModColor.Total];
+			this.fretOnTextures = new Texture2D[(int)Enviromod.EnvModColor.Total];
+			for (int i = 1; i < (int)Enviromod.EnvModColor.Total; i++)
 			{
-				this.fretOffTextures[i] = DordeRaGame.ContentManager.Load<Texture2D>(HUD.FRET_NAMES[i]);
-				this.fretOnTextures[i] = DordeRaGame.ContentManager.Load<Texture2D>(HUD.FRET_NAMES[i] + "_on");
+				this.fretOffTextures[i] = DordeRaGame.ContentManager.Load<Texture2D>(FRET_NAMES[i]);
+				this.fretOnTextures[i] = DordeRaGame.ContentManager.Load<Texture2D>(FRET_NAMES[i] + FRET_ON);
 			}
 			if (this.fretChecks == null)
 			{
-				this.fretChecks = new HUD.FretCheck[6];
+				this.fretChecks = new FretCheck[(int)Enviromod.EnvModColor.Total];
 				// The fret checks are bound to the player's pad when the HUD is built, so changing
 				// DordeRaGame.Player afterwards does not affect this HUD.
-				this.fretChecks[1] = new HUD.FretCheck(XInputHelper.GamePads[DordeRaGame.Player].greenPressed);
-				this.fretChecks[2] = new HUD.FretCheck(XInputHelper.GamePads[DordeRaGame.Player].redPressed);
-				this.fretChecks[3] = new HUD.FretCheck(XInputHelper.GamePads[DordeRaGame.Player].yellowPressed);
-				this.fretChecks[4] = new HUD.FretCheck(XInputHelper.GamePads[DordeRaGame.Player].bluePressed);
-				this.fretChecks[5] = new HUD.FretCheck(XInputHelper.GamePads[DordeRaGame.Player].orangePressed);
+				this.fretChecks[1] = new FretCheck(XInputHelper.GamePads[DordeRaGame.Player].greenPressed);
+				this.fretChecks[2] = new FretCheck(XInputHelper.GamePads[DordeRaGame.Player].redPressed);
+				this.fretChecks[3] = new FretCheck(XInputHelper.GamePads[DordeRaGame.Player].yellowPressed);
+				this.fretChecks[4] = new FretCheck(XInputHelper.GamePads[DordeRaGame.Player].bluePressed);
+				this.fretChecks[5] = new FretCheck(XInputHelper.GamePads[DordeRaGame.Player].orangePressed);
 			}
 		}
 
@@ -152,24 +152,24 @@ namespace DordeRa
 		public void Draw(SpriteBatch spriteBatch)
 		{
 			spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
-			for (int i = 1; i < 6; i++)
+			for (int i = 1; i < (int)Enviromod.EnvModColor.Total; i++)
 			{
 				Texture2D texture = this.fretChecks[i]() ? this.fretOnTextures[i] : this.fretOffTextures[i];
 				// Frets are laid out left to right, each offset by one texture width from the one
 				// before it.
-				spriteBatch.Draw(texture, new Vector2(HUD.FRET_OFFSET.X + (float)(i - 1) * (float)texture.Width, HUD.FRET_OFFSET.Y), null, Color.White, 0f, Vector2.Zero, 1f, SpriteEffects.None, 0f);
+				spriteBatch.Draw(texture, new Vector2(FRET_OFFSET.X + (i - 1) * texture.Width, FRET_OFFSET.Y), null, Color.White, 0f, Vector2.Zero, 1f, SpriteEffects.None, 0f);
 			}
-			spriteBatch.Draw(this.topTexture, new Vector2(0f, 0f), new Rectangle?(new Rectangle(0, 0, this.topTexture.Width, this.topTexture.Height)), Color.White);
+			spriteBatch.Draw(this.topTexture, new Vector2(0f, 0f), new Rectangle(0, 0, this.topTexture.Width, this.topTexture.Height), Color.White);
 			// With the origin at the texture's height, the bottom bar sits flush with the bottom
 			// of the viewport.
-			spriteBatch.Draw(this.bottomTexture, new Vector2(0f, (float)DordeRaGame.GraphicsDevice.Viewport.Height), null, Color.White, 0f, new Vector2(0f, (float)this.bottomTexture.Height), 1f, SpriteEffects.None, 0f);
-			spriteBatch.Draw(this.ballMeterOutlineTexture, HUD.BALL_METER_OFFSET, null, Color.White, 0f, new Vector2(0f, (float)this.ballMeterOutlineTexture.Height), 1f, SpriteEffects.None, 0f);
+			spriteBatch.Draw(this.bottomTexture, new Vector2(0f, DordeRaGame.GraphicsDevice.Viewport.Height), null, Color.White, 0f, new Vector2(0f, this.bottomTexture.Height), 1f, SpriteEffects.None, 0f);
+			spriteBatch.Draw(this.ballMeterOutlineTexture, BALL_METER_OFFSET, null, Color.White, 0f, new Vector2(0f, this.ballMeterOutlineTexture.Height), 1f, SpriteEffects.None, 0f);
 			// The fill height is proportional to balls left; with a 200-pixel fill, 3 of 12 balls
 			// gives 50. TotalBalls of zero would divide by zero.
-			int fillHeight = (int)((float)this.ballMeterFillTexture.Height * ((float)this.level.NumBalls / (float)this.level.TotalBalls));
+			int fillHeight = (int)(this.ballMeterFillTexture.Height * ((float)this.level.NumBalls / this.level.TotalBalls));
 			// Draws the bottom fillHeight rows with the origin at the bottom edge, so the meter
 			// fills upward from BALL_METER_OFFSET.
-			spriteBatch.Draw(this.ballMeterFillTexture, HUD.BALL_METER_OFFSET, new Rectangle?(new Rectangle(0, this.ballMeterFillTexture.Height - fillHeight, this.ballMeterFillTexture.Width, fillHeight)), Color.White, 0f, new Vector2(0f, (float)fillHeight), 1f, SpriteEffects.None, 0f);
+			spriteBatch.Draw(this.ballMeterFillTexture, BALL_METER_OFFSET, new Rectangle(0, this.ballMeterFillTexture.Height - fillHeight, this.ballMeterFillTexture.Width, fillHeight), Color.White, 0f, new Vector2(0f, fillHeight), 1f, SpriteEffects.None, 0f);
 			this.displayText = "";
 			int totalMinutes = 0;
 			int seconds = 0;
@@ -180,14 +180,14 @@ namespace DordeRa
 				totalMinutes = (int)(this.timer.RemainingTime / 60.0);
 				seconds = (int)this.timer.RemainingTime % 60;
 				// Example: 75.38 s shows as 01:15:38.
-				hundredths = (int)((this.timer.RemainingTime - (double)((int)this.timer.RemainingTime)) * 100.0);
+				hundredths = (int)((this.timer.RemainingTime - (int)this.timer.RemainingTime) * 100.0);
 			}
 			this.displayText += String.Format("{0:00}:{1:00}:{2:00}", totalMinutes, seconds, hundredths);
-			spriteBatch.DrawString(this.timerFont, this.displayText, HUD.TIMER_OFFSET, Color.White, 0f, Vector2.Zero, 1f, SpriteEffects.None, 0f);
-			spriteBatch.DrawString(this.levelFont, this.level.LevelName, HUD.LEVEL_OFFSET, Color.White, 0f, new Vector2(this.levelFont.MeasureString(this.level.LevelName).X, 0f), 1f, SpriteEffects.None, 0f);
+			spriteBatch.DrawString(this.timerFont, this.displayText, TIMER_OFFSET, Color.White, 0f, Vector2.Zero, 1f, SpriteEffects.None, 0f);
+			spriteBatch.DrawString(this.levelFont, this.level.LevelName, LEVEL_OFFSET, Color.White, 0f, new Vector2(this.levelFont.MeasureString(this.level.LevelName).X, 0f), 1f, SpriteEffects.None, 0f);
 			// The arrows grow from 1 to 3 over the 1.5 s after a combo change. Example: 0.6 s
 			// gives (int)(0.4*3+1) = 2. When no change is running, all 3 arrows are shown.
-			int arrowCount = (this.comboChangeTimer != NO_COMBO_CHANGE)?(int)(this.comboChangeTimer/COMBO_CHANGE_TIME * (float)MAX_ARROWS + 1f):MAX_ARROWS;
+			int arrowCount = (this.comboChangeTimer != NO_COMBO_CHANGE)?(int)(this.comboChangeTimer/COMBO_CHANGE_TIME * MAX_ARROWS + 1f):MAX_ARROWS;
 			string arrows = "";
 			for (int j = 0; j < MAX_ARROWS; j++)
 			{
@@ -204,7 +204,7 @@ namespace DordeRa
 
 			// Using the full text size as the origin right- and bottom-aligns the streak at
 			// REMAINING_OFFSET.
-			spriteBatch.DrawString(this.ballCountFont, arrows, HUD.REMAINING_OFFSET, Color.White, 0f, this.ballCountFont.MeasureString(arrows), 1f, SpriteEffects.None, 0f);
+			spriteBatch.DrawString(this.ballCountFont, arrows, REMAINING_OFFSET, Color.White, 0f, this.ballCountFont.MeasureString(arrows), 1f, SpriteEffects.None, 0f);
 			string comboText = "";
 			for (int k = 0; k < this.level.ActiveCombos; k++)
 			{
@@ -213,7 +213,7 @@ namespace DordeRa
 			comboText += " combo";
 			// The combo text is right-aligned at the same point but top-aligned, so it sits just
 			// below the streak line.
-			spriteBatch.DrawString(this.comboFont, comboText, HUD.REMAINING_OFFSET, Color.White, 0f, new Vector2(this.comboFont.MeasureString(comboText).X, 0f), 1f, SpriteEffects.None, 0f);
+			spriteBatch.DrawString(this.comboFont, comboText, REMAINING_OFFSET, Color.White, 0f, new Vector2(this.comboFont.MeasureString(comboText).X, 0f), 1f, SpriteEffects.None, 0f);
 			spriteBatch.End();
 		}
 	}

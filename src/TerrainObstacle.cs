@@ -47,13 +47,13 @@ namespace DordeRa
 
                 // Converts the collision to a column index, assuming the texture is centred on
                 // position.
-                int colX = (int)Math.Round((double)collision.X);
+                int colX = (int)Math.Round(collision.X);
                 colX -= ((int)position.X - (Texture.Width / 2));
 
-                // Samples the height 5 columns to each side, clamped to the opaque span, to get
+                // Samples the height TANGENT_OFFSET columns to each side, clamped to the opaque span, to get
                 // the surface slope at the hit.
-                int right = colX + 5;
-                int left = colX - 5;
+                int right = colX + TANGENT_OFFSET;
+                int left = colX - TANGENT_OFFSET;
                 if (right > mapMax)
                     right = mapMax;
                 if (left < mapMin)
