@@ -84,8 +84,7 @@ namespace DordeRa
         {
             // Position is the sprite centre with Y up; the rectangle is in screen space with Y
             // down, hence the flip against LevelHeight.
-            Rectangle bounds = new Rectangle((int)position.X - texture.Width / 2, Level.LevelHeight - ((int)position.Y + texture.Height / 2),texture.Width,texture.Height);
-            return bounds;
+            return new Rectangle((int)position.X - texture.Width / 2, Level.LevelHeight - ((int)position.Y + texture.Height / 2),texture.Width,texture.Height);
         }
 
     }

@@ -157,7 +157,7 @@ namespace DordeRa
             Vector2 drawCoord = new Vector2(position.X * scale, DordeRaGame.GraphicsDevice.Viewport.Height - position.Y * scale);
 
             spriteBatch.Draw(texture, drawCoord, new Rectangle(0, 0, texture.Width, texture.Height), 
-                Color.White, drawAngle, new Vector2((float)(texture.Width / 2 + 1), (float)(texture.Height / 2 + 1)), scale, SpriteEffects.None, 0);
+                Color.White, drawAngle, new Vector2(texture.Width / 2 + 1, texture.Height / 2 + 1), scale, SpriteEffects.None, 0);
         }
     }
 }

@@ -3,10 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 
-#region Exception
-using System.Security.Permissions;
-#endregion
-
 namespace DordeRa
 {
     /// <summary>
@@ -16,9 +12,9 @@ namespace DordeRa
     internal class EnviromodBumper : FiringEnviromod
     {
         public EnviromodBumper(string assetName, string stalledTextureName, Animation hasBallAnim, Animation firingAnim, Animation stallAnim, string cueName, Vector2 position,
-            Enviromod.EnvModColor color, float cannonPower, float initAngle, float finalAngle, float dAngle, string rotRate, SplineCurve curve, float collideTime)
+            Enviromod.EnvModColor color, float cannonPower, float initAngle, float finalAngle, float dAngle, string rotType, SplineCurve curve, float collideTime)
             : base(assetName, stalledTextureName, hasBallAnim, firingAnim, stallAnim, cueName, position,
-            color, initAngle, finalAngle, dAngle, rotRate, curve, collideTime)
+            color, initAngle, finalAngle, dAngle, rotType, curve, collideTime)
         {
             mass = 500.0f;
         }

@@ -56,8 +56,8 @@ namespace DordeRa
             // with the Y of another. It starts at zero, so negative positions never lower it.
             foreach (Enviromod env in enviromods)
             {
-                maxPosition.X = (float)Math.Max(maxPosition.X, env.Position.X);
-                maxPosition.Y = (float)Math.Max(maxPosition.Y, env.Position.Y);
+                maxPosition.X = Math.Max(maxPosition.X, env.Position.X);
+                maxPosition.Y = Math.Max(maxPosition.Y, env.Position.Y);
             }
 
             // Registers Activate with the current player's gamepad so button colors fire matching

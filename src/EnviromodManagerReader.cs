@@ -27,8 +27,7 @@ namespace DordeRa
             obstacles.CopyTo(envs, 0);
             firingEnvs.CopyTo(envs, obstacles.Length);
 
-            EnviromodManager enviromodManager = new EnviromodManager(envs);
-            return enviromodManager;
+            return new EnviromodManager(envs);
         }
     }
 }

@@ -80,8 +80,7 @@ namespace DordeRa
 
         public override Rectangle GetBounds()
         {
-            Rectangle bounds = new Rectangle((int)position.X - COLLISION_BOUNDS_OFFSET, (int)Level.LevelHeight - ((int)position.Y + COLLISION_BOUNDS_OFFSET), 90, 90);
-            return bounds;
+            return new Rectangle((int)position.X - COLLISION_BOUNDS_OFFSET, Level.LevelHeight - ((int)position.Y + COLLISION_BOUNDS_OFFSET), 90, 90);
         }
 
         protected override void Collide(Ball ball, Vector2 collision, float timeElapsed)

@@ -23,11 +23,8 @@ namespace DordeRa
         private Keymap keyMapping = new Keymap();
         private Microsoft.Xna.Framework.Game game;
 
-        public delegate void EnvmodEventHandler(Enviromod.EnvModColor[] colors);
-        private event DordeRa.EnvmodEventHandler envmodHandler;
-
-        public delegate void BallLaunchEventHandler(bool flip);
-        private event DordeRa.BallLaunchEventHandler ballLaunchHandler;
+        private event EnvmodEventHandler envmodHandler;
+        private event BallLaunchEventHandler ballLaunchHandler;
 
         /// <summary>
         /// Each WasReleased flag gates one control. A press is reported only while the flag is
@@ -1012,12 +1009,12 @@ namespace DordeRa
         /// <summary>
         /// Handlers accumulate; adding the same one twice calls it twice.
         /// </summary>
-        public void AddEnvmodEventHandler(DordeRa.EnvmodEventHandler handler)
+        public void AddEnvmodEventHandler(EnvmodEventHandler handler)
         {
             envmodHandler += handler;
         }
 
-        public void AddBallLaunchEventHandler(DordeRa.BallLaunchEventHandler handler)
+        public void AddBallLaunchEventHandler(BallLaunchEventHandler handler)
         {
             ballLaunchHandler += handler;
         }

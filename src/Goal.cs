@@ -83,7 +83,7 @@ namespace DordeRa
         public void DrawFade(SpriteBatch spriteBatch, float scale)
         {
             fade.SetValue(opacity);
-            Vector2 pos = new Vector2((float)(position.X * scale), (float)((DordeRaGame.GraphicsDevice.Viewport.Height - position.Y * scale)));
+            Vector2 pos = new Vector2(position.X * scale, DordeRaGame.GraphicsDevice.Viewport.Height - position.Y * scale);
 
             alphaShader.CurrentTechnique.Passes[0].Apply();
             spriteBatch.Draw(texture, pos, new Rectangle(0, 0, texture.Width, texture.Height), Microsoft.Xna.Framework.Color.White, 0,
@@ -96,7 +96,7 @@ namespace DordeRa
 
         public override void Draw(SpriteBatch spriteBatch, float scale)
         {
-            Vector2 pos = new Vector2((float)(position.X * scale), (float)((DordeRaGame.GraphicsDevice.Viewport.Height - position.Y * scale)));
+            Vector2 pos = new Vector2(position.X * scale, DordeRaGame.GraphicsDevice.Viewport.Height - position.Y * scale);
             // Both spirals share one centre and spin at different rates (0.025 and 0.05 per
             // update), so they turn against each other visually.
             spriteBatch.Draw(spiral1, pos, new Rectangle(0, 0, spiral1.Width, spiral1.Height), Microsoft.Xna.Framework.Color.White, angle1,

@@ -230,7 +230,7 @@ namespace DordeRa
                 {
                     // Fewer selectable rows than NUM_SHOWN, so distance is scaled by that smaller
                     // count instead.
-                    fade.SetValue((1 - (((float)Math.Abs(currentButton - i)) / ((float)(maxSelectable)))) * .8f);
+                    fade.SetValue((1 - (((float)Math.Abs(currentButton - i)) / maxSelectable)) * .8f);
                 }
 
                 // Draw the active button normally

@@ -55,11 +55,8 @@ namespace DordeRa
             this.noteOffsets = new float[7] { 20, 20, 30, 20, 20, 25, 20 };
             // Sideways offsets across the speaker mouth, picked at random for each note.
             this.staffOffsets = new float[11] { -15, -12, -9, -6, -3, 0, 3, 6, 9, 12, 15 };
-            Vector2[] edges = new Vector2[0];
-            float[] angles = new float[0];
-            float gravity = 0;
             // Empty spline for the notes and diaphragm, which do not follow a path.
-            this.nullCurve = new SplineCurve(edges, angles, gravity);
+            this.nullCurve = new SplineCurve(new Vector2[0], new float[0], 0);
             this.notes = generateNotes();
             this.noteVelocity = new Vector2((float)(4 * Math.Cos(angle)), (float)(4 * Math.Sin(angle)));
             this.timeSinceLast = 0;
@@ -210,8 +207,8 @@ namespace DordeRa
                 Vector2 notePos = new Vector2((float)((position.X + trav * Math.Sin(angle))), (float)(position.Y + trav * Math.Cos(angle)));
 
                 // Picks a random index from 2 to 4 of noteNames.
-                int noteName = (int)Math.Floor( ((rand.NextDouble()))*(noteNames.Count-4) + 2.5);
-                notes.Add(new ComplexObstacle("MusicNotes//" + noteNames[noteName], notePos, EnviromodFactory.edges[noteNames[noteName]], -angle,
+                int noteIndex = (int)Math.Floor( ((rand.NextDouble()))*(noteNames.Count-4) + 2.5);
+                notes.Add(new ComplexObstacle("MusicNotes//" + noteNames[noteIndex], notePos, EnviromodFactory.edges[noteNames[noteIndex]], -angle,
                     nullCurve, minCollideTime));
                 
                 
@@ -232,8 +229,6 @@ namespace DordeRa
         /// </summary>
         private Vector3 NoteColorLerp(Vector3 c1, Vector3 c2, float f)
         {
-
-            Random rand = DordeRaGame.Random;
             // Colour channels are truncated to bytes and scaled to 0 to 1 for the shader.
             byte r = (byte)(c1.X + (c2.X - c1.X) * f);
             byte g = (byte)(c1.Y + (c2.Y - c1.Y) * f);

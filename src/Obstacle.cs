@@ -13,7 +13,7 @@ namespace DordeRa
         protected const int MAX_PROJECTIONS = 9;
 
         public Obstacle(string assetName, Vector2 position, float angle, SplineCurve curve, float collideTime)
-            : base(assetName, position,(EnvModColor)EnvModColor.None,angle,0,0,"sweep",curve,collideTime)
+            : base(assetName, position,EnvModColor.None,angle,0,0,"sweep",curve,collideTime)
         {
             
         }

@@ -133,15 +133,15 @@ namespace DordeRa
         /// </summary>
         public void Save(string filename)
         {
-            Stream Stream = File.Create(filename);
+            Stream stream = File.Create(filename);
             try
             {
-                XmlSerializer Serialize = new XmlSerializer(typeof(Settings));
-                Serialize.Serialize(Stream, this);
+                XmlSerializer serializer = new XmlSerializer(typeof(Settings));
+                serializer.Serialize(stream, this);
             }
             finally
             {
-                Stream.Close();
+                stream.Close();
             }
         }
 
@@ -150,16 +150,15 @@ namespace DordeRa
         /// </summary>
         public static Settings Load(string filename)
         {
-            Stream Stream = File.OpenRead(filename);
+            Stream stream = File.OpenRead(filename);
             try
             {
-                XmlSerializer Serialize = new XmlSerializer(typeof(Settings));
-                object value = Serialize.Deserialize(Stream);
-                return ((Settings)(value));
+                XmlSerializer serializer = new XmlSerializer(typeof(Settings));
+                return (Settings)serializer.Deserialize(stream);
             }
             finally
             {
-                Stream.Close();
+                stream.Close();
             }
         }
         /// <summary>

@@ -257,7 +257,7 @@ namespace DordeRa
             if (!wrappedSampleTextures.ContainsKey(cueName))
             {
                 Waveform wf = DordeRaGame.ContentManager.Load<Waveform>(@"Audio\Win\" + cueName);
-                int columnsPerRow = (int)(wf.samplesPerSec / 60);
+                int columnsPerRow = wf.samplesPerSec / 60;
                 // Integer division drops the final partial row, so the samples are trimmed below
                 // to exactly width * height. SetData needs exactly that many values.
                 int numRows = wf.samples.Length / columnsPerRow;

@@ -16,13 +16,13 @@ namespace DordeRa
         /// Seconds the splash stays before the callback runs.
         /// </summary>
         private const float DELAY = 0.75f;
-        private SplashTimer.SplashCallback callback;
+        private SplashCallback callback;
 
         #endregion
 
         #region Initialization
 
-        public SplashTimer(SplashTimer.SplashCallback callback)
+        public SplashTimer(SplashCallback callback)
             : base(DELAY)
         {
             this.callback = callback;

@@ -98,7 +98,7 @@ namespace DordeRa
                     //Unit models a semicirlce
                     if (fPos == (majPos/2.0))
                     {
-                        times[index] = times[index + 1] = majPos / 2.0 * D / 4.0 / (double)speed;
+                        times[index] = times[index + 1] = majPos / 2.0 * D / 4.0 / speed;
                     }
                     //Unit models an ellipse
                     else if (fPos != majPos)
@@ -120,7 +120,7 @@ namespace DordeRa
 
                     // Deceleration sized to bring the Y velocity to zero over the first phase. The
                     // second phase uses the same Y acceleration with the X component flipped.
-                    aY = (float)(-1.0 * ((double)vels[m].Y / times[index]));
+                    aY = (float)(-1.0 * (vels[m].Y / times[index]));
 
                     if (System.Math.Sign(minors[m]) == System.Math.Sign(majors[m].X))
                     {
@@ -133,7 +133,7 @@ namespace DordeRa
                 }
                 else
                 {
-                    times[index] = times[index + 1] = (float)majors[m].Length() / 2.0f / speed;
+                    times[index] = times[index + 1] = majors[m].Length() / 2.0f / speed;
                 }
 
                 accels[index] = new Vector2(aX, aY);

@@ -63,9 +63,7 @@ namespace DordeRa
                 // Draw checks this flag, so the prompt stays hidden until the slide-in is done.
                 loadDone = true;
 
-                KeyboardState ks;
-
-                ks = DordeRaGame.KeyboardState;
+                KeyboardState ks = DordeRaGame.KeyboardState;
 
                 // If the value overshoots either bound, it is clamped and the direction flips. The
                 // step below is then applied in the new direction.

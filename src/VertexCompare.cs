@@ -31,10 +31,6 @@ namespace DordeRa
             Vector2 offset1 = vert1 - centroid;
             Vector2 offset2 = vert2 - centroid;
 
-            // These results are discarded.
-            offset1.Length();
-            offset2.Length();
-
             double angle1;
             double angle2;
 
