@@ -116,16 +116,6 @@ namespace DordeRa
         }
 
         /// <summary>
-        /// Enumeration for the current operation the alert
-        /// box is for
-        /// </summary>
-        public enum AlertStates
-        {
-            Save,
-            Load
-        }
-
-        /// <summary>
         /// Call back for when the alert dialog is done
         /// </summary>
         /// <param name="result"></param>
